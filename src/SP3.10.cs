@@ -27,7 +27,7 @@ namespace SPdriver
             System.Drawing.Rectangle cloneRect2 = new Rectangle(0, 0, 376, 240);
             Bitmap PictureBuffer2 = new Bitmap(376, 240);
             isWrite = false;
-            Win32Api.OVERLAPPED ovl;
+            Win32Api.OVERLAPPED ovl = new Win32Api.OVERLAPPED();
             ovl.Offset = 0;
             ovl.OffsetHigh = 0;
 
@@ -158,7 +158,7 @@ namespace SPdriver
             System.Drawing.Rectangle cloneRect2 = new Rectangle(0, 0, 188, 120);
             Bitmap PictureBuffer2 = new Bitmap(188, 120);
             isWrite = false;
-            Win32Api.OVERLAPPED ovl;
+            Win32Api.OVERLAPPED ovl = new Win32Api.OVERLAPPED();
             ovl.Offset = 0;
             ovl.OffsetHigh = 0;
 
@@ -263,7 +263,7 @@ namespace SPdriver
 
             Bitmap PictureBuffer2 = new Bitmap(188, 120);
             isWrite = false;
-            Win32Api.OVERLAPPED ovl;
+            Win32Api.OVERLAPPED ovl = new Win32Api.OVERLAPPED();
             ovl.Offset = 0;
             ovl.OffsetHigh = 0;
 
@@ -364,7 +364,7 @@ namespace SPdriver
 
             Bitmap PictureBuffer2 = new Bitmap(188, 120);
             isWrite = false;
-            Win32Api.OVERLAPPED ovl;
+            Win32Api.OVERLAPPED ovl = new Win32Api.OVERLAPPED();
             ovl.Offset = 0;
             ovl.OffsetHigh = 0;
             try

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Threading;
 using System.Windows.Forms;
-using IniReadWrite;
 using System.Drawing.Imaging;
 
 using System.Management;

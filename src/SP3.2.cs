@@ -12,7 +12,6 @@ using System.Drawing.Imaging;
 using System.Globalization;
 using System.Drawing.Drawing2D;
 using System.Net.Sockets;
-using M_D_Lib;
 
 using  System.Media;
 

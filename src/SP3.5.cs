@@ -259,7 +259,7 @@ namespace SPdriver
 					VID_List.Text = string.Empty;
 					Win32Api.HIDD_ATTRIBUTES compareDevice = default(Win32Api.HIDD_ATTRIBUTES);
 					compareDevice.VendorID = 0;
-					ListForHidDevice(compareDevice, string.Empty, 0u, 3u, duplicate: false, MouseMode: false, 0);
+					ListForHidDevice(compareDevice, string.Empty, 0u, 3u, false, false, 0);
 					if (VID_List.Items.Count > 0)
 					{
 						VID_List.SelectedIndex = 0;
@@ -289,7 +289,7 @@ namespace SPdriver
 			{
 				VID_List.SelectedIndex = 0;
 				// 3221225472u is 0xC0000000, the same value UpdateDigitalGain passes in hex form.
-				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, duplicate: false, MouseMode: false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, false, false, 1);
 				uint NumBytesWritten = 0u;
 				// The report ID goes in byte 0, followed by 64 bytes of payload. The array starts
 				// zeroed, so any byte not set here goes out as 0.
@@ -354,7 +354,7 @@ namespace SPdriver
 			if (VID_List.Items.Count > 0)
 			{
 				VID_List.SelectedIndex = 0;
-				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, duplicate: false, MouseMode: false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, false, false, 1);
 				uint NumBytesWritten = 0u;
 				Byte[] Control_CMD = new Byte[65];
 				Win32Api.OVERLAPPED Overlapped = default(Win32Api.OVERLAPPED);
@@ -414,7 +414,7 @@ namespace SPdriver
 			if (VID_List.Items.Count > 0)
 			{
 				VID_List.SelectedIndex = 0;
-				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, duplicate: false, MouseMode: false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, false, false, 1);
 				uint NumBytesWritten = 0u;
 				Byte[] Control_CMD = new Byte[65];
 				Win32Api.OVERLAPPED Overlapped = default(Win32Api.OVERLAPPED);
@@ -441,7 +441,7 @@ namespace SPdriver
 			if (VID_List.Items.Count > 0)
 			{
 				VID_List.SelectedIndex = 0;
-				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, duplicate: false, MouseMode: false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, false, false, 1);
 				uint NumBytesWritten = 0u;
 				Byte[] Control_CMD = new Byte[65];
 				Win32Api.OVERLAPPED Overlapped = default(Win32Api.OVERLAPPED);
@@ -473,7 +473,7 @@ namespace SPdriver
 			if (VID_List.Items.Count > 0)
 			{
 				VID_List.SelectedIndex = 0;
-				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, duplicate: false, MouseMode: false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, false, false, 1);
 				uint NumBytesWritten = 0u;
 				Byte[] Control_CMD = new Byte[65];
 				Byte[] BufAck = new Byte[65];
@@ -513,7 +513,7 @@ namespace SPdriver
 			if (VID_List.Items.Count > 0)
 			{
 				VID_List.SelectedIndex = 0;
-				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, duplicate: false, MouseMode: false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, false, false, 1);
 				uint NumBytesWritten = 0u;
 				Byte[] Control_CMD = new Byte[65];
 				Win32Api.OVERLAPPED Overlapped = default(Win32Api.OVERLAPPED);
@@ -556,7 +556,7 @@ namespace SPdriver
 			if (VID_List.Items.Count > 0)
 			{
 				VID_List.SelectedIndex = 0;
-				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, duplicate: false, MouseMode: false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, false, false, 1);
 				uint NumBytesWritten = 0u;
 				Byte[] Control_CMD = new Byte[65];
 				Win32Api.OVERLAPPED Overlapped = default(Win32Api.OVERLAPPED);
@@ -604,7 +604,7 @@ namespace SPdriver
 			if (VID_List.Items.Count > 0)
 			{
 				VID_List.SelectedIndex = 0;
-				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, duplicate: false, MouseMode: false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, false, false, 1);
 				uint NumBytesWritten = 0u;
 				Byte[] Control_CMD = new Byte[65];
 				Win32Api.OVERLAPPED Overlapped = default(Win32Api.OVERLAPPED);
@@ -654,7 +654,7 @@ namespace SPdriver
 			if (VID_List.Items.Count > 0)
 			{
 				VID_List.SelectedIndex = 0;
-				ListForHidDevice(CompareDevice, DeviceType_List.Text, 0xC0000000, 3, duplicate: false, MouseMode: false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text, 0xC0000000, 3, false, false, 1);
 				uint NumBytesWritten = 0u;
 				Byte[] Control_CMD = new Byte[65];
 

@@ -7,9 +7,6 @@ using System.Windows.Forms;
 using System.Diagnostics;
 
 
-using IWBAPI;
-using Dennis.Logging;
-using PCLUltimate;
 using System.Management;
 
 using System.Security.Cryptography;

@@ -5,8 +5,6 @@ using System.Drawing;
 using System.IO;
 using System.IO.Ports;
 using System.Windows.Forms;
-using LegendInterface;
-using SPdriver.Procotol;
 using System.Management;
 
 namespace SPdriver
@@ -105,6 +103,7 @@ namespace SPdriver
 
 		private void Calibration_Click(object sender, EventArgs e)
 		{
+			Menu_CalibrationManual_Click(sender, e);
 		}
 
 		public bool checkPointInMaskArea(double xpoint, double ypoint)

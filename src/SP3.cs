@@ -17,100 +17,6 @@ namespace SPdriver
 {
     public partial class SP3 : Form
     {
-        /// <summary>
-        /// Process-wide store for the mask corners and the region grid and gain tables. SP3 exposes
-        /// it through the static properties at the end of the class, so every caller shares one
-        /// copy.
-        /// </summary>
-        static class Global
-        {
-            private static bool _maskSetingMode = false;
-            /// <summary>
-            /// Point is a value type, so the getters hand out copies. A mask corner is changed by
-            /// assigning a whole Point through MaskP1 to MaskP4.
-            /// </summary>
-            private static Point _maskP1 = new Point(0, 0);
-            private static Point _maskP2 = new Point(0, 0);
-            private static Point _maskP3 = new Point(0, 0);
-            private static Point _maskP4 = new Point(0, 0);
-
-            /// <summary>
-            /// Both grid arrays hold 16 entries by default. The first eight Y values are 0, the
-            /// next seven are 300 and the last is 420.
-            /// </summary>
-            private static int[] _regionGridX = new int[16] { 0, 80, 160, 240, 320, 400, 480, 540, 0, 80, 160, 320, 400, 480, 540, 540 };
-            private static int[] _regionGridY = new int[16] { 0, 0, 0, 0, 0, 0, 0, 0, 300, 300, 300, 300, 300, 300, 300, 420};
-
-            /// <summary>
-            /// Every gain defaults to 100, except column 13 of rows 8 to 13, which start at 50.
-            /// </summary>
-            private static int[,] RegionGain_ = new int[16, 16]
-             {
-                {100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100},
-                {100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100},
-                {100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100},
-                {100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100},
-                {100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100},
-                {100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100},
-                {100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100},
-                {100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100},
-                {100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100,  50, 100, 100},
-                {100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100,  50, 100, 100},
-                {100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100,  50, 100, 100},
-                {100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100,  50, 100, 100},
-                {100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100,  50, 100, 100},
-                {100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100,  50, 100, 100},
-                {100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100},
-                {100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100, 100}
-             };
-
-            public static bool MaskSetingMode
-            {
-                get { return _maskSetingMode;}
-                set { _maskSetingMode = value; }
-            }
-
-            public static Point MaskP1
-            {
-                get { return _maskP1; }
-                set { _maskP1 = value; }
-            }
-            public static Point MaskP2
-            {
-                get { return _maskP2; }
-                set { _maskP2 = value; }
-            }
-            public static Point MaskP3
-            {
-                get { return _maskP3; }
-                set { _maskP3 = value; }
-            }
-            public static Point MaskP4
-            {
-                get { return _maskP4; }
-                set { _maskP4 = value; }
-            }
-            /// <summary>
-            /// The array getters return the stored array itself, so a caller writing an element
-            /// changes the shared table. The setters replace the whole reference.
-            /// </summary>
-            public static int[] RegionGridX
-            {
-                get { return _regionGridX; }
-                set { _regionGridX = value; }
-            }
-            public static int[] RegionGridY
-            {
-                get { return _regionGridY; }
-                set { _regionGridY = value; }
-            }
-            public static int[,] RegionGain
-            {
-                get { return RegionGain_; }
-                set { RegionGain_ = value; }
-            }
-        }
-
         #region Private void GetDeviceCapabilities(IntPtr DeviceHandle, ref Win32Api.HidCaps Capabilities)
         /// <summary>
         /// Reads the top-level collection's usage and report sizes.
@@ -542,22 +448,22 @@ namespace SPdriver
         /// <summary>
         /// Fills the selector list one level below what CompareDevice fixes. A zero VID fills
         /// VID_List, a zero PID fills PID_List, and a full VID and PID match adds the version to
-        /// SN_List. Returns true only for a VID and PID match. Remove then Add keeps each entry,
-        /// such as "0x04d2", once per list.
+        /// SN_List. Returns true only for a VID and PID match. Adding only a missing entry keeps
+        /// each entry, such as "0x04d2", once per list without dropping the selected one.
         /// </summary>
         private bool ShowHIDAttributes(Win32Api.HIDD_ATTRIBUTES CompareDevice, Win32Api.HIDD_ATTRIBUTES FindDevice, bool ShowDeviceType)
         { 
             if (CompareDevice.VendorID == 0)
             {
-                VID_List.Items.Remove(string.Format("0x{0:x4}", FindDevice.VendorID));
-                VID_List.Items.Add(string.Format("0x{0:x4}", FindDevice.VendorID));
+                if (!VID_List.Items.Contains(string.Format("0x{0:x4}", FindDevice.VendorID)))
+                    VID_List.Items.Add(string.Format("0x{0:x4}", FindDevice.VendorID));
             }
             else if  (CompareDevice.VendorID == FindDevice.VendorID)
             {
                 if (CompareDevice.ProductID == 0)
                 {
-                    PID_List.Items.Remove(string.Format("0x{0:x4}", FindDevice.ProductID));
-                    PID_List.Items.Add(string.Format("0x{0:x4}", FindDevice.ProductID));
+                    if (!PID_List.Items.Contains(string.Format("0x{0:x4}", FindDevice.ProductID)))
+                        PID_List.Items.Add(string.Format("0x{0:x4}", FindDevice.ProductID));
                 }
                 else if (CompareDevice.ProductID == FindDevice.ProductID)
                 {
@@ -565,8 +471,8 @@ namespace SPdriver
                     {
                         // Skipped when ShowDeviceType is true, so change_SN does not add into
                         // SN_List while reading it.
-                        SN_List.Items.Remove(string.Format("0x{0:x4}", FindDevice.VersionNumber));
-                        SN_List.Items.Add(string.Format("0x{0:x4}", FindDevice.VersionNumber));
+                        if (!SN_List.Items.Contains(string.Format("0x{0:x4}", FindDevice.VersionNumber)))
+                            SN_List.Items.Add(string.Format("0x{0:x4}", FindDevice.VersionNumber));
                     }
                     return true; 
                 }
