@@ -1382,7 +1382,8 @@ namespace SPdriver
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "SPdriver settings";
-            this.Load += new System.EventHandler(this.SPdriver_Load);
+            // On Shown rather than Load: a Hide() during Load does not keep the window hidden.
+            this.Shown += new System.EventHandler(this.SPdriver_Load);
             this.VisibleChanged += new System.EventHandler(this.SP3_VisibleChanged);
             this.contextMenuStrip1.ResumeLayout(false);
             this.groupBoxDevice.ResumeLayout(false);

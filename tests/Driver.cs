@@ -1,0 +1,136 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SPdriver.Tests
+{
+    /// <summary>
+    /// Starts the program once for the whole run, through its own entry point on a UI thread of
+    /// its own, over a simulated camera whose flash the program itself wrote (data/flash.bin: the
+    /// factory defaults and a manual calibration at 1280x800). Tests reach SP3's members by name
+    /// on the UI thread and feed the camera through its pen file.
+    /// </summary>
+    internal static class Driver
+    {
+        private const BindingFlags Member = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+        private static SP3 form;
+        private static string pen;
+
+        public static SP3 Form
+        {
+            get
+            {
+                lock (typeof(Driver))
+                {
+                    if (form == null)
+                    {
+                        Start();
+                    }
+                    return form;
+                }
+            }
+        }
+
+        private static void Start()
+        {
+            string sim = Path.Combine(Path.GetTempPath(), "spdriver-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(sim);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "flash.bin"), Path.Combine(sim, "flash.bin"));
+            pen = Path.Combine(sim, "pen");
+            File.WriteAllText(pen, "");
+            Environment.SetEnvironmentVariable("SPDRIVER_SIM", sim);
+            // A missing HotKeys.ini makes the program create it and restart itself.
+            string hotkeys = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "iProjector Driver");
+            Directory.CreateDirectory(hotkeys);
+            if (!File.Exists(Path.Combine(hotkeys, "HotKeys.ini")))
+            {
+                File.WriteAllText(Path.Combine(hotkeys, "HotKeys.ini"), "");
+            }
+
+            Assembly program = typeof(SP3).Assembly;
+            Thread ui = new Thread(() => program.EntryPoint.Invoke(null, null));
+            ui.IsBackground = true;
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            FieldInfo run = program.GetType("SPdriver.Program").GetField("Run");
+            Assert.True(WaitFor(() => run.GetValue(null) != null, 10000));
+            form = (SP3)run.GetValue(null);
+            Assert.True(WaitFor(() => form.IsHandleCreated && Get<bool>("b_IsDeviceOn"), 20000), "the program did not find the camera");
+        }
+
+        public static T Get<T>(string name)
+        {
+            return (T)OnUi(() =>
+            {
+                FieldInfo field = typeof(SP3).GetField(name, Member);
+                return field != null ? field.GetValue(form) : typeof(SP3).GetProperty(name, Member).GetValue(form);
+            });
+        }
+
+        public static void Set(string name, object value)
+        {
+            OnUi(() => { typeof(SP3).GetField(name, Member).SetValue(form, value); return null; });
+        }
+
+        /// <summary>
+        /// Runs a method of SP3 on the UI thread. Modal boxes it opens run their own loop, so it is
+        /// started without waiting.
+        /// </summary>
+        public static void Call(string name, params object[] args)
+        {
+            form.BeginInvoke((MethodInvoker)(() => typeof(SP3).GetMethod(name, Member).Invoke(form, args)));
+        }
+
+        public static object OnUi(Func<object> f)
+        {
+            return form.Invoke(f);
+        }
+
+        /// <summary>
+        /// Appends a line to the camera's pen file, then gives the reader time to act on it.
+        /// </summary>
+        public static void Pen(string line, int settleMs = 300)
+        {
+            File.AppendAllText(pen, line + "\n");
+            Thread.Sleep(settleMs);
+        }
+
+        /// <summary>
+        /// Answers the open message box with the given title, as its user would.
+        /// </summary>
+        public static bool Answer(string title, DialogResult answer)
+        {
+            return WaitFor(() => (bool)OnUi(() =>
+            {
+                foreach (Form f in Application.OpenForms)
+                {
+                    if (f.Text == title && f.Visible)
+                    {
+                        f.DialogResult = answer;
+                        return true;
+                    }
+                }
+                return false;
+            }), 10000);
+        }
+
+        public static bool WaitFor(Func<bool> condition, int ms)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(ms);
+            while (DateTime.Now < end)
+            {
+                if (condition())
+                {
+                    return true;
+                }
+                Thread.Sleep(50);
+            }
+            return condition();
+        }
+    }
+}

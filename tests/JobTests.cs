@@ -1,0 +1,167 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+
+namespace SPdriver.Tests
+{
+    /// <summary>
+    /// The program's jobs, run through its own code over the simulated camera (see Driver).
+    /// The screen is 1280x800, so calibration targets sit at 10 % from each edge.
+    /// </summary>
+    public class JobTests
+    {
+        private static Point Pointer()
+        {
+            return (Point)Driver.OnUi(() => Cursor.Position);
+        }
+
+        private static void AssertNear(Point expected, Point actual, int pixels)
+        {
+            Assert.True(Math.Abs(expected.X - actual.X) <= pixels && Math.Abs(expected.Y - actual.Y) <= pixels,
+                "expected about " + expected + ", got " + actual);
+        }
+
+        /// <summary>
+        /// Touches a screen point with the pen and lifts it again; returns the pointer while down.
+        /// </summary>
+        private static Point Tap(int x, int y)
+        {
+            Driver.Pen("down " + x + " " + y);
+            Point down = Pointer();
+            Driver.Pen("up");
+            return down;
+        }
+
+        [Fact]
+        public void StartFindsTheCameraReadsTheFlashAndEnablesTheDeviceMenus()
+        {
+            SP3 form = Driver.Form;
+            foreach (string menu in new[] { "Menu_Calibration", "Menu_ImageCalibration", "Menu_Preview", "Menu_Mask_Calibration", "Menu_Threshold_Adjust", "Menu_TouchFunction" })
+            {
+                Assert.True(Driver.Get<ToolStripMenuItem>(menu).Enabled, menu);
+            }
+            // Flash block 0: threshold (LE16) at 1, exposure at 3, analog gain at 22.
+            byte[] flash = File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "flash.bin"));
+            Assert.Equal(flash[1] + flash[2] * 256, (int)Driver.Get<NumericUpDown>("numeric_threshold").Value);
+            Assert.Equal(flash[3] + flash[4] * 256, (int)Driver.Get<NumericUpDown>("numeric_exposure").Value);
+            Assert.Equal(flash[22], (int)Driver.Get<NumericUpDown>("numeric_AGain").Value);
+        }
+
+        [Fact]
+        public void PenInMouseModeMovesThePointerToThePointAndClicksThere()
+        {
+            SP3 form = Driver.Form;
+            // A window under the pen records the clicks it gets.
+            System.Collections.Generic.List<string> clicks = new System.Collections.Generic.List<string>();
+            Form probe = (Form)Driver.OnUi(() =>
+            {
+                Form f = new Form();
+                f.FormBorderStyle = FormBorderStyle.None;
+                f.StartPosition = FormStartPosition.Manual;
+                f.Bounds = Screen.PrimaryScreen.Bounds;
+                f.MouseDown += (s, e) => clicks.Add("down " + e.Button + " " + f.PointToScreen(e.Location));
+                f.MouseUp += (s, e) => clicks.Add("up " + e.Button);
+                f.Show();
+                return f;
+            });
+            try
+            {
+                System.Threading.Thread.Sleep(500);
+                Driver.Pen("down 640 400");
+                AssertNear(new Point(640, 400), Pointer(), 4);
+                Driver.Pen("move 900 600");
+                AssertNear(new Point(900, 600), Pointer(), 4);
+                Driver.Pen("up");
+                Assert.Equal(new[] { "down Left " + new Point(640, 400), "up Left" }, (string[])Driver.OnUi(() => clicks.ToArray()));
+            }
+            finally
+            {
+                Driver.OnUi(() => { probe.Close(); return null; });
+            }
+        }
+
+        [Fact]
+        public void PenOutsideTheTouchAreaIsDropped()
+        {
+            SP3 form = Driver.Form;
+            Point before = Tap(300, 300);
+            AssertNear(new Point(300, 300), before, 4);
+            // Above the screen's top-right corner: in the camera's view, outside the touch area.
+            Tap(1500, -150);
+            Assert.Equal(before, Pointer());
+        }
+
+        [Fact]
+        public void TouchFunctionOffSendsNothing()
+        {
+            SP3 form = Driver.Form;
+            Point before = Tap(200, 200);
+            AssertNear(new Point(200, 200), before, 4);
+            Driver.Call("TouchFunctionOFFMenuItem_Click", null, EventArgs.Empty);
+            try
+            {
+                Assert.True(Driver.WaitFor(() => !Driver.Get<bool>("LaserONflag"), 3000));
+                Tap(700, 500);
+                Assert.Equal(before, Pointer());
+            }
+            finally
+            {
+                Driver.Call("TouchFunctionONMenuItem_Click", null, EventArgs.Empty);
+                Assert.True(Driver.WaitFor(() => Driver.Get<bool>("LaserONflag"), 3000));
+            }
+        }
+
+        [Fact]
+        public void TouchDeviceModeSendsTheTouchReport()
+        {
+            SP3 form = Driver.Form;
+            Driver.Call("touchDeviceToolStripMenuItem_Click", null, EventArgs.Empty);
+            try
+            {
+                Assert.True(Driver.WaitFor(() => Driver.Get<bool>("TouchDeviceFlag"), 3000));
+                // The camera hands the touch report to the system like a touch screen.
+                AssertNear(new Point(1000, 250), Tap(1000, 250), 4);
+            }
+            finally
+            {
+                Driver.Call("mouseModeToolStripMenuItem_Click", null, EventArgs.Empty);
+            }
+        }
+
+        [Fact]
+        public void ManualCalibrationStoresTheFourTouchedCornersAndWritesThemToTheFlash()
+        {
+            SP3 form = Driver.Form;
+            Driver.Call("Menu_CalibrationManual_Click", null, EventArgs.Empty);
+            Assert.True(Driver.WaitFor(() => Driver.Get<int>("calibrationState") == 1, 5000));
+            Point[] targets = { new Point(128, 80), new Point(1152, 80), new Point(128, 720), new Point(1152, 720) };
+            Point[] camera = new Point[4];
+            for (int i = 0; i < 4; i++)
+            {
+                // Wait for the target to reach the corner before touching it.
+                System.Threading.Thread.Sleep(1500);
+                Driver.Pen("down " + targets[i].X + " " + targets[i].Y);
+                camera[i] = new Point(Driver.Get<int>("x"), Driver.Get<int>("y"));
+                Driver.Pen("up");
+            }
+            Assert.True(Driver.WaitFor(() => !Driver.Get<bool>("IntoCalibration"), 5000));
+            float[] srcX = (float[])Driver.Get<float[]>("srcX").Clone(), srcY = (float[])Driver.Get<float[]>("srcY").Clone();
+            for (int i = 0; i < 4; i++)
+            {
+                Assert.Equal(camera[i], new Point((int)srcX[i], (int)srcY[i]));
+            }
+
+            // Read back from the flash, the 16:10 slot holds the same corners.
+            Driver.Set("srcX_1610", new float[4]);
+            Driver.Set("srcY_1610", new float[4]);
+            Driver.OnUi(() => { typeof(SP3).GetMethod("readFlash", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(Driver.Form, null); return null; });
+            Assert.Equal(srcX, Driver.Get<float[]>("srcX_1610"));
+            Assert.Equal(srcY, Driver.Get<float[]>("srcY_1610"));
+
+            // And a touch now lands where it is made.
+            AssertNear(new Point(500, 300), Tap(500, 300), 4);
+        }
+    }
+}
