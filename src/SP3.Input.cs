@@ -238,13 +238,15 @@ namespace SPdriver
         #region Calibration marks
         /// <summary>
         /// Takes the white pixels (3008 x 1920 space) found around one calibration mark and adds
-        /// the middle of their bounds to centerPoint. With the fifth mark, the middle one by X (the
-        /// centre target) moves to index 1, where checkfrontceiling and ModifyAutoMaskPoint take
-        /// the lens centre. The outermost pixels over all marks of the scan are the auto-mask
-        /// corners ModifyAutoMaskPoint reads: SaverectPoint1[0] top-left (least x + y),
-        /// SaverectPoint2[1] top-right (most x - y), SaverectPoint4[2] bottom-right (most x + y)
-        /// and SaverectPoint3[3] bottom-left (least x - y). markIndex is not needed: the check
-        /// after this call compares the mark with its own centre, so it stays 0.
+        /// the middle of their bounds to centerPoint, unless it lies within keyValue of a mark
+        /// already there (check_CenterPoints_Diatance's rule). With the fifth mark, the middle
+        /// one by X (the centre target) moves to index 1, where checkfrontceiling and
+        /// ModifyAutoMaskPoint take the lens centre. The outermost pixels over all marks of the
+        /// scan are the auto-mask corners ModifyAutoMaskPoint reads: SaverectPoint1[0] top-left
+        /// (least x + y), SaverectPoint2[1] top-right (most x - y), SaverectPoint4[2]
+        /// bottom-right (most x + y) and SaverectPoint3[3] bottom-left (least x - y). markIndex
+        /// is not needed: the check after this call compares the mark with its own centre, so it
+        /// stays 0.
         /// </summary>
         private void sortRectPoint(List<Point> pixels, int markIndex)
         {
@@ -268,7 +270,15 @@ namespace SPdriver
                 if (p.X - p.Y < SaverectPoint3[3].X - SaverectPoint3[3].Y)
                     SaverectPoint3[3] = p;
             }
-            centerPoint.Add(new Point((minX + maxX) / 2, (minY + maxY) / 2));
+            // A piece closer than keyValue to a mark already found is what the box blackout left
+            // of that mark (a tilted mark reaches below it), not a new mark.
+            Point centre = new Point((minX + maxX) / 2, (minY + maxY) / 2);
+            foreach (Point c in centerPoint)
+            {
+                if (Math.Sqrt(Math.Pow(centre.X - c.X, 2) + Math.Pow(centre.Y - c.Y, 2)) < keyValue)
+                    return;
+            }
+            centerPoint.Add(centre);
 
             if (centerPoint.Count == 5)
             {

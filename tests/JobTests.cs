@@ -163,5 +163,44 @@ namespace SPdriver.Tests
             // And a touch now lands where it is made.
             AssertNear(new Point(500, 300), Tap(500, 300), 4);
         }
+
+        [Fact]
+        public void AutoCalibrationFindsTheFiveMarksFromTheCamerasViewOfTheScreen()
+        {
+            SP3 form = Driver.Form;
+            float[] manualX = (float[])Driver.Get<float[]>("srcX").Clone(), manualY = (float[])Driver.Get<float[]>("srcY").Clone();
+            Driver.Call("Menu_ImageCalibration_Click", null, EventArgs.Empty);
+            Assert.True(Driver.Answer("Info.", DialogResult.OK));
+            Assert.True(Driver.WaitFor(() => Driver.Get<bool>("IntoCalibration"), 5000));
+            Assert.True(Driver.WaitFor(() => !Driver.Get<bool>("IntoCalibration"), 60000), "auto calibration did not end");
+            try
+            {
+                // Five marks: the fifth (ceiling mount: top middle, between the top corners) became
+                // the lens centre, the four corners the calibration.
+                Point centre = Driver.Get<Point>("bufferPoint");
+                double dx = manualX[1] - manualX[0], dy = manualY[1] - manualY[0];
+                Assert.InRange(centre.X, manualX[0], manualX[1]);
+                Assert.InRange(Math.Abs(dx * (centre.Y - manualY[0]) - dy * (centre.X - manualX[0])) / Math.Sqrt(dx * dx + dy * dy), 0, 60);
+                float[] autoX = Driver.Get<float[]>("srcX"), autoY = Driver.Get<float[]>("srcY");
+                for (int i = 0; i < 4; i++)
+                {
+                    // The same corners the pen measured, within the marks' search box.
+                    Assert.InRange(autoX[i], manualX[i] - 60, manualX[i] + 60);
+                    Assert.InRange(autoY[i], manualY[i] - 60, manualY[i] + 60);
+                }
+                AssertNear(new Point(640, 400), Tap(640, 400), 8);
+            }
+            finally
+            {
+                // Back to the manual calibration the other tests expect.
+                Driver.OnUi(() =>
+                {
+                    Warper warper = (Warper)typeof(SP3).GetField("warper", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Driver.Form);
+                    warper.setSource(manualX[0], manualY[0], manualX[1], manualY[1], manualX[2], manualY[2], manualX[3], manualY[3]);
+                    warper.computeWarp();
+                    return null;
+                });
+            }
+        }
     }
 }
