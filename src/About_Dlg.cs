@@ -12,7 +12,7 @@ namespace SPdriver
         public About_Dlg()
         {
             InitializeComponent();
-            labelFirmware.Text = "Firmware version: " + SP3.firmwareValue;
+            labelFirmware.Text = SP3.firmwareValue;
         }
 
         #region Windows Form Designer generated code

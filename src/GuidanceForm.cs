@@ -13,6 +13,8 @@ namespace SPdriver
         public GuidanceForm()
         {
             InitializeComponent();
+            // Cover the screen also where no window manager maximises the form.
+            Bounds = Screen.PrimaryScreen.Bounds;
         }
 
         #region Windows Form Designer generated code
@@ -92,6 +94,7 @@ namespace SPdriver
             this.Controls.Add(this.panelguide);
             this.Controls.Add(this.labelExit);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.KeyPreview = true;
             this.Name = "GuidanceForm";
             this.ShowInTaskbar = false;

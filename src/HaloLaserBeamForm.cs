@@ -14,6 +14,8 @@ namespace SPdriver
         public HaloLaserBeamForm()
         {
             InitializeComponent();
+            // Cover the screen also where no window manager maximises the form.
+            Bounds = Screen.PrimaryScreen.Bounds;
         }
 
         #region Windows Form Designer generated code
@@ -164,6 +166,7 @@ namespace SPdriver
             this.Controls.Add(this.panelguide);
             this.Controls.Add(this.labelExit);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.KeyPreview = true;
             this.Name = "HaloLaserBeamForm";
             this.ShowInTaskbar = false;

@@ -13,6 +13,8 @@ namespace SPdriver
         public Page3Form()
         {
             InitializeComponent();
+            // Cover the screen also where no window manager maximises the form.
+            Bounds = Screen.PrimaryScreen.Bounds;
         }
 
         #region Windows Form Designer generated code
@@ -133,6 +135,7 @@ namespace SPdriver
             this.Controls.Add(this.panelguide);
             this.Controls.Add(this.labelExit);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.KeyPreview = true;
             this.Name = "Page3Form";
             this.ShowInTaskbar = false;
