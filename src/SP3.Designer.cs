@@ -1339,7 +1339,7 @@ namespace SPdriver
             // click_timer
             //
             // One-shot right click after a long press.
-            this.click_timer.Interval = 1000;
+            this.click_timer.Interval = 100;
             this.click_timer.Tick += new System.EventHandler(this.click_timer_Tick);
             //
             // mask_timer

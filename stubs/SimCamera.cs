@@ -53,7 +53,7 @@ namespace SPdriver
         // Device info set handle -> number of interfaces it found.
         private static readonly Dictionary<int, int> infoSets = new Dictionary<int, int>();
         private static readonly Dictionary<int, ManualResetEvent> events = new Dictionary<int, ManualResetEvent>();
-        private static bool present = true;
+        private static bool present;
         private static readonly byte[] flash = new byte[0x10000];
         // Last write to each register: 0x03xx by [2] of a group 3 write, 0x04xx by [3] of a 04 01 xx write.
         private static readonly Dictionary<int, byte[]> registers = new Dictionary<int, byte[]>();
@@ -95,6 +95,8 @@ namespace SPdriver
             }
             string penFile = Path.Combine(folder, "pen");
             penPos = File.Exists(penFile) ? new FileInfo(penFile).Length : 0;
+            // A camera unplugged stays away across the program's restarts until it is plugged.
+            present = !File.Exists(Path.Combine(folder, "unplugged"));
 
             // The screen's corners seen in the frame (top-left, top-right, bottom-left,
             // bottom-right): tilted and foreshortened, with a margin, inside the touch area that
@@ -718,6 +720,7 @@ namespace SPdriver
                         {
                             // Old handles die, and the reader's pending read is dropped.
                             present = false;
+                            File.WriteAllText(Path.Combine(folder, "unplugged"), "");
                             devices.Clear();
                             input.Clear();
                             pendingBuffer = null;
@@ -728,6 +731,7 @@ namespace SPdriver
                         {
                             // A fresh power-up: registers at 0, point mode.
                             present = true;
+                            File.Delete(Path.Combine(folder, "unplugged"));
                             registers.Clear();
                             imageMode = false;
                             view = null;
