@@ -62,6 +62,7 @@ namespace SPdriver
             this.Controls.Add(this.labelFirmware);
             this.Controls.Add(this.btn_OK);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+            this.ControlBox = false;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "About_Dlg";

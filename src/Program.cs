@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace SPdriver
@@ -6,15 +7,22 @@ namespace SPdriver
     static class Program
     {
         /// <summary>
-        /// The main form; closed before every restart.
+        /// The single-instance guard, held while the program runs and closed before every restart
+        /// so that the new instance can take it.
         /// </summary>
-        public static SP3 Run;
+        public static Mutex Run;
 
         [STAThread]
         static void Main()
         {
-            Run = new SP3();
-            Application.Run(Run);
+            bool first;
+            Run = new Mutex(true, "SPdriver", out first);
+            if (!first)
+            {
+                // Another instance is running.
+                return;
+            }
+            Application.Run(new SP3());
         }
     }
 }

@@ -57,10 +57,9 @@ namespace SPdriver.Tests
             ui.IsBackground = true;
             ui.SetApartmentState(ApartmentState.STA);
             ui.Start();
-            FieldInfo run = program.GetType("SPdriver.Program").GetField("Run");
-            Assert.True(WaitFor(() => run.GetValue(null) != null, 10000));
-            form = (SP3)run.GetValue(null);
-            Assert.True(WaitFor(() => form.IsHandleCreated && Get<bool>("b_IsDeviceOn"), 20000), "the program did not find the camera");
+            // The main window, by its title.
+            Assert.True(WaitFor(() => (form = Control.FromHandle(Win32Api.FindWindow(null, "SPdriver settings")) as SP3) != null, 10000));
+            Assert.True(WaitFor(() => Get<bool>("b_IsDeviceOn"), 20000), "the program did not find the camera");
         }
 
         public static T Get<T>(string name)
