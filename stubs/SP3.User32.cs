@@ -1,5 +1,5 @@
 // Stands in for SP3's own user32 imports (FindWindow, SetWindowPos, SystemParametersInfo): the
-// windows are the program's own forms.
+// windows are the program's own forms, and FindWindow (Win32Api's) also finds other programs'.
 using System;
 using System.Windows.Forms;
 

@@ -1,10 +1,10 @@
 // Stands in for user32.dll: FindWindow, SendMessage, PostMessage, SendInput, keybd_event and
 // GetSystemMetrics. The windows are the program's own forms (message boxes included), whose
-// WndProc gets the messages; mouse and keyboard input go to the X display through XTest.
+// WndProc gets the messages, then other programs' windows on the X display (XWindows.cs); mouse
+// and keyboard input go to the X display through XTest.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
@@ -13,11 +13,18 @@ namespace SPdriver
     public static partial class Win32Api
     {
         #region Windows and messages
-        static readonly MethodInfo controlWndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
+        /// <summary>
+        /// The program's windows take WM_COPYDATA from other programs from the first user32 call on.
+        /// </summary>
+        static Win32Api()
+        {
+            XWindows.Listen();
+        }
 
         /// <summary>
         /// The first open form whose title matches windowName, ignoring case as user32 does;
-        /// hidden forms count. The class name is not compared.
+        /// hidden forms count. Else the window of another program with that title, if any. The
+        /// class name is not compared.
         /// </summary>
         public static IntPtr FindWindow(string className, string windowName)
         {
@@ -28,35 +35,39 @@ namespace SPdriver
                     return form.Handle;
                 }
             }
-            return IntPtr.Zero;
+            return XWindows.Find(windowName);
         }
 
         /// <summary>
         /// Runs the window's WndProc with the message and returns its result; synchronous, on the
-        /// window's UI thread. A window that isn't there gets nothing and 0 comes back.
+        /// window's UI thread. Another program's window gets it queued, and 0 comes back, as it
+        /// does for IntPtr.Zero.
         /// </summary>
         public static IntPtr SendMessage(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam)
         {
             Control window = Control.FromHandle(hWnd);
             if (window == null)
             {
+                XWindows.Post(hWnd, (int)msg, wParam, lParam);
                 return IntPtr.Zero;
             }
             Message m = Message.Create(hWnd, (int)msg, wParam, lParam);
             if (window.InvokeRequired)
             {
-                return (IntPtr)window.Invoke(new Func<IntPtr>(() => CallWndProc(window, m)));
+                return (IntPtr)window.Invoke(new Func<IntPtr>(() => XWindows.CallWndProc(window, m)));
             }
-            return CallWndProc(window, m);
+            return XWindows.CallWndProc(window, m);
         }
 
         /// <summary>
         /// WM_COPYDATA: lParam points to a copy of the structure while the window handles it.
+        /// Another program's window gets a copy of the bytes (see XWindows.SendCopyData).
         /// </summary>
         public static int SendMessage(IntPtr hWnd, int msg, int wParam, ref COPYDATASTRUCT lParam)
         {
             if (Control.FromHandle(hWnd) == null)
             {
+                XWindows.SendCopyData(hWnd, lParam);
                 return 0;
             }
             IntPtr data = Marshal.AllocHGlobal(Marshal.SizeOf(lParam));
@@ -67,13 +78,14 @@ namespace SPdriver
         }
 
         /// <summary>
-        /// Queues the message for the window and returns at once; false when it isn't there.
+        /// Queues the message for the window, of this program or another, and returns at once;
+        /// false for IntPtr.Zero.
         /// </summary>
         public static bool PostMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam)
         {
             if (Control.FromHandle(hWnd) == null)
             {
-                return false;
+                return XWindows.Post(hWnd, msg, wParam, lParam);
             }
             DeliverMessage(hWnd, msg, wParam, lParam);
             return true;
@@ -110,16 +122,9 @@ namespace SPdriver
                 // A message to a window destroyed meanwhile is dropped.
                 if (!window.IsDisposed)
                 {
-                    CallWndProc(window, m);
+                    XWindows.CallWndProc(window, m);
                 }
             });
-        }
-
-        static IntPtr CallWndProc(Control window, Message m)
-        {
-            object[] args = { m };
-            controlWndProc.Invoke(window, args);
-            return ((Message)args[0]).Result;
         }
 
         /// <summary>

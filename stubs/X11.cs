@@ -1,6 +1,7 @@
-// Stands in for the window system under user32's input functions: the libX11 and libXtst (XTest)
-// calls with which SendInput, keybd_event and HotKey act on the X display's real pointer and
-// keyboard, through one Display connection of our own.
+// Stands in for the window system under user32's input functions and its messages between
+// programs: the libX11 and libXtst (XTest) calls with which SendInput, keybd_event and HotKey act
+// on the X display's real pointer and keyboard, and XWindows reaches other programs' windows,
+// through one Display connection of our own.
 using System;
 using System.Runtime.InteropServices;
 
@@ -74,8 +75,30 @@ namespace SPdriver
             public int same_screen;
         }
 
+        /// <summary>
+        /// An XClientMessageEvent with format 32: five longs of data.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential)]
+        public struct XClientMessageEvent
+        {
+            public int type;
+            public IntPtr serial;
+            public int send_event;
+            public IntPtr display;
+            public IntPtr window;
+            public IntPtr message_type;
+            public int format;
+            public IntPtr ptr1;
+            public IntPtr ptr2;
+            public IntPtr ptr3;
+            public IntPtr ptr4;
+            public IntPtr ptr5;
+        }
+
         public const int KeyPress = 2;
+        public const int ClientMessage = 33;
         public const int GrabModeAsync = 1;
+        public const int XA_STRING = 31;
 
         [DllImport("libX11.so.6")]
         public static extern IntPtr XOpenDisplay(string displayName);
@@ -100,6 +123,28 @@ namespace SPdriver
 
         [DllImport("libX11.so.6")]
         public static extern int XNextEvent(IntPtr display, IntPtr xevent);
+
+        [DllImport("libX11.so.6")]
+        public static extern int XQueryTree(IntPtr display, IntPtr window, out IntPtr root, out IntPtr parent, out IntPtr children, out int count);
+
+        [DllImport("libX11.so.6")]
+        public static extern int XFetchName(IntPtr display, IntPtr window, out IntPtr name);
+
+        [DllImport("libX11.so.6")]
+        public static extern int XFree(IntPtr data);
+
+        [DllImport("libX11.so.6")]
+        public static extern IntPtr XInternAtom(IntPtr display, string name, bool onlyIfExists);
+
+        [DllImport("libX11.so.6")]
+        public static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr eventMask, ref XClientMessageEvent xevent);
+
+        [DllImport("libX11.so.6")]
+        public static extern int XChangeProperty(IntPtr display, IntPtr window, IntPtr property, IntPtr type, int format, int mode, byte[] data, int count);
+
+        [DllImport("libX11.so.6")]
+        public static extern int XGetWindowProperty(IntPtr display, IntPtr window, IntPtr property, IntPtr offset, IntPtr length, bool delete, IntPtr type,
+            out IntPtr actualType, out int actualFormat, out IntPtr count, out IntPtr bytesAfter, out IntPtr data);
         #endregion
 
         #region XTest
