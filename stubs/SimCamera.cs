@@ -1,12 +1,13 @@
 // Stands in for the USB HID camera (VID 0x1C4D, PID 0x0302) and its HID driver stack: one HID
 // interface, handles, per-handle reply queues, the input (pen) report stream, 64 KB of flash kept
 // in <sim>/flash.bin, the sensor registers, and what the camera sees: the X screen through a fixed
-// perspective with the IR shutter open, dark with a bright pen spot with it closed. The pen (and
-// plugging) is driven by lines appended to <sim>/pen. <sim> is $SPDRIVER_SIM, default "sim"
-// beside the executable.
+// perspective with the IR shutter open, dark with a bright pen spot with it closed; while its
+// mask is enabled, no pen point outside the mask is reported. The pen (and plugging) is driven
+// by lines appended to <sim>/pen. <sim> is $SPDRIVER_SIM, default "sim" beside the executable.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
@@ -99,13 +100,14 @@ namespace SPdriver
             present = !File.Exists(Path.Combine(folder, "unplugged"));
 
             // The screen's corners seen in the frame (top-left, top-right, bottom-left,
-            // bottom-right): tilted and foreshortened, with a margin, inside the touch area that
-            // SP3 checks pen points against (AddcheckPointMaskArea).
+            // bottom-right): tilted and foreshortened, inside the factory mask and the touch area
+            // that SP3 checks pen points against (AddcheckPointMaskArea), and small enough that
+            // each calibration mark fits the box SP3 searches around it (findCenterPoint_v2).
             screen = Screen.PrimaryScreen.Bounds;
             toCamera.setSource(0, 0, screen.Width, 0, 0, screen.Height, screen.Width, screen.Height);
-            toCamera.setDestination(90, 105, 585, 225, 75, 425, 565, 440);
+            toCamera.setDestination(186, 148, 530, 245, 140, 348, 491, 403);
             toCamera.computeWarp();
-            toScreen.setSource(90, 105, 585, 225, 75, 425, 565, 440);
+            toScreen.setSource(186, 148, 530, 245, 140, 348, 491, 403);
             toScreen.setDestination(0, 0, screen.Width, 0, 0, screen.Height, screen.Width, screen.Height);
             toScreen.computeWarp();
 
@@ -562,6 +564,10 @@ namespace SPdriver
             {
                 int x = Math.Max(0, Math.Min(3007, (int)(pen.X * 4)));
                 int y = Math.Max(0, Math.Min(1919, (int)(pen.Y * 4)));
+                if (Masked(x, y))
+                {
+                    return;
+                }
                 r[4] = 1;
                 r[5] = PenId;
                 r[6] = state;
@@ -583,6 +589,29 @@ namespace SPdriver
                 {
                     input.Dequeue();
                 }
+            }
+        }
+
+        /// <summary>
+        /// The camera's own mask (04 01 04): while its [4] is set, a point outside the
+        /// quadrilateral P1..P4 in [5..20] (X, Y LE16, camera coordinates) is not reported.
+        /// </summary>
+        private static bool Masked(int x, int y)
+        {
+            byte[] m = Register(0x0404);
+            if (m[4] == 0)
+            {
+                return false;
+            }
+            PointF[] corners = new PointF[4];
+            for (int i = 0; i < 4; i++)
+            {
+                corners[i] = new PointF(m[5 + 4 * i] | m[6 + 4 * i] << 8, m[7 + 4 * i] | m[8 + 4 * i] << 8);
+            }
+            using (GraphicsPath area = new GraphicsPath())
+            {
+                area.AddPolygon(corners);
+                return !area.IsVisible(x, y);
             }
         }
         #endregion

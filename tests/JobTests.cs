@@ -55,13 +55,14 @@ namespace SPdriver.Tests
             SP3 form = Driver.Form;
             // A window under the pen records the clicks it gets.
             System.Collections.Generic.List<string> clicks = new System.Collections.Generic.List<string>();
+            Point downAt = Point.Empty;
             Form probe = (Form)Driver.OnUi(() =>
             {
                 Form f = new Form();
                 f.FormBorderStyle = FormBorderStyle.None;
                 f.StartPosition = FormStartPosition.Manual;
                 f.Bounds = Screen.PrimaryScreen.Bounds;
-                f.MouseDown += (s, e) => clicks.Add("down " + e.Button + " " + f.PointToScreen(e.Location));
+                f.MouseDown += (s, e) => { clicks.Add("down " + e.Button); downAt = f.PointToScreen(e.Location); };
                 f.MouseUp += (s, e) => clicks.Add("up " + e.Button);
                 f.Show();
                 return f;
@@ -74,7 +75,8 @@ namespace SPdriver.Tests
                 Driver.Pen("move 900 600");
                 AssertNear(new Point(900, 600), Pointer(), 4);
                 Driver.Pen("up");
-                Assert.Equal(new[] { "down Left " + new Point(640, 400), "up Left" }, (string[])Driver.OnUi(() => clicks.ToArray()));
+                Assert.Equal(new[] { "down Left", "up Left" }, (string[])Driver.OnUi(() => clicks.ToArray()));
+                AssertNear(new Point(640, 400), downAt, 4);
             }
             finally
             {
@@ -83,14 +85,39 @@ namespace SPdriver.Tests
         }
 
         [Fact]
-        public void PenOutsideTheTouchAreaIsDropped()
+        public void TheCamerasMaskAndTheTouchAreaDropTouchesOutsideThem()
         {
             SP3 form = Driver.Form;
-            Point before = Tap(300, 300);
-            AssertNear(new Point(300, 300), before, 4);
-            // Above the screen's top-right corner: in the camera's view, outside the touch area.
-            Tap(1500, -150);
-            Assert.Equal(before, Pointer());
+            CheckBox maskEnabled = Driver.Get<CheckBox>("checkBox2");
+            Point[] factory = { SP3.MaskP1, SP3.MaskP2, SP3.MaskP3, SP3.MaskP4 };
+            try
+            {
+                // A mask (camera coordinates) that leaves out the screen's left third; ticking
+                // "Mask enabled" again sends it to the camera.
+                SP3.MaskP1 = new Point(1360, 370);
+                SP3.MaskP2 = new Point(3000, 370);
+                SP3.MaskP3 = new Point(3000, 1900);
+                SP3.MaskP4 = new Point(1000, 1900);
+                Driver.OnUi(() => { maskEnabled.Checked = false; maskEnabled.Checked = true; return null; });
+                AssertNear(new Point(900, 400), Tap(900, 400), 4);
+                Tap(200, 400);
+                AssertNear(new Point(900, 400), Pointer(), 4);
+
+                // Unticked, the camera reports everywhere, and only the program's touch area
+                // drops a point: above the screen's top-right corner, outside it.
+                Driver.OnUi(() => { maskEnabled.Checked = false; return null; });
+                AssertNear(new Point(200, 400), Tap(200, 400), 4);
+                Tap(1400, -400);
+                AssertNear(new Point(200, 400), Pointer(), 4);
+            }
+            finally
+            {
+                SP3.MaskP1 = factory[0];
+                SP3.MaskP2 = factory[1];
+                SP3.MaskP3 = factory[2];
+                SP3.MaskP4 = factory[3];
+                Driver.OnUi(() => { maskEnabled.Checked = true; return null; });
+            }
         }
 
         [Fact]
@@ -184,9 +211,10 @@ namespace SPdriver.Tests
                 float[] autoX = Driver.Get<float[]>("srcX"), autoY = Driver.Get<float[]>("srcY");
                 for (int i = 0; i < 4; i++)
                 {
-                    // The same corners the pen measured, within the marks' search box.
-                    Assert.InRange(autoX[i], manualX[i] - 60, manualX[i] + 60);
-                    Assert.InRange(autoY[i], manualY[i] - 60, manualY[i] + 60);
+                    // The same corners the pen measured, found from whole marks and moved only
+                    // by the program's own lens correction and nudges (writePointToList).
+                    Assert.InRange(autoX[i], manualX[i] - 30, manualX[i] + 30);
+                    Assert.InRange(autoY[i], manualY[i] - 30, manualY[i] + 30);
                 }
                 AssertNear(new Point(640, 400), Tap(640, 400), 8);
             }
