@@ -20,8 +20,9 @@ namespace SPdriver
 
         #region Finding
         /// <summary>
-        /// The first top-level X window titled windowName, ignoring case: its first child, Mono's
-        /// client window, which is the form's Handle in its program. IntPtr.Zero when none is.
+        /// The first top-level X window of another program titled windowName, ignoring case: its
+        /// first child, Mono's client window, which is the form's Handle in its program.
+        /// IntPtr.Zero when none is.
         /// </summary>
         public static IntPtr Find(string windowName)
         {
@@ -38,12 +39,28 @@ namespace SPdriver
                         {
                             IntPtr[] inner = Children(display, top);
                             found = inner.Length > 0 ? inner[0] : top;
+                            if (Own(found))
+                            {
+                                found = IntPtr.Zero;
+                            }
                         }
                         X11.XFree(name);
                     }
                 }
                 return found;
             }
+        }
+
+        static readonly MethodInfo hwndOf = typeof(Control).Assembly.GetType("System.Windows.Forms.Hwnd").GetMethod("ObjectFromHandle", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+
+        /// <summary>
+        /// Whether the X window is one of this program's: Mono's X11 driver still knows it, as it
+        /// knows a closed form's window until the X server has destroyed it (which user32 does
+        /// before MessageBox.Show returns).
+        /// </summary>
+        static bool Own(IntPtr window)
+        {
+            return hwndOf.Invoke(null, new object[] { window }) != null;
         }
 
         static IntPtr[] Children(IntPtr display, IntPtr window)
