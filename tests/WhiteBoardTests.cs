@@ -40,6 +40,22 @@ namespace SPdriver.Tests
                 Assert.Equal("1", point[0]);
                 Assert.InRange(int.Parse(point[1]), 636, 644);
                 Assert.InRange(int.Parse(point[2]), 396, 404);
+
+                // The whiteboard's 0x8011 gives the pen back to the pointer; its 0x8012 sends the
+                // points to the whiteboard again, and the pointer stays.
+                IntPtr driver = Win32Api.FindWindow(null, "SPdriver settings");
+                Win32Api.SendMessage(driver, 0x8011, IntPtr.Zero, IntPtr.Zero);
+                Driver.Pen("down 300 500");
+                Driver.Pen("up");
+                System.Drawing.Point moved = (System.Drawing.Point)Driver.OnUi(() => Cursor.Position);
+                Assert.InRange(moved.X, 296, 304);
+                Assert.InRange(moved.Y, 496, 504);
+                Win32Api.SendMessage(driver, 0x8012, IntPtr.Zero, IntPtr.Zero);
+                Driver.Pen("down 900 200");
+                Driver.Pen("up");
+                Assert.Equal(moved, (System.Drawing.Point)Driver.OnUi(() => Cursor.Position));
+                Assert.True(Driver.WaitFor(() => PointXs(lines).Exists(x => Math.Abs(x - 900) <= 4), 3000));
+                Assert.False(PointXs(lines).Exists(x => Math.Abs(x - 300) <= 4));
             }
             finally
             {
@@ -57,6 +73,17 @@ namespace SPdriver.Tests
             lock (lines)
             {
                 return lines.Find(l => l.StartsWith(start));
+            }
+        }
+
+        /// <summary>
+        /// The X of each point the whiteboard got as WM_COPYDATA.
+        /// </summary>
+        private static List<int> PointXs(List<string> lines)
+        {
+            lock (lines)
+            {
+                return lines.FindAll(l => l.StartsWith("0x004A ")).ConvertAll(l => int.Parse(l.Substring(l.LastIndexOf(' ') + 1).Split(',')[1]));
             }
         }
     }

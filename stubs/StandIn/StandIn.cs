@@ -77,6 +77,13 @@ namespace SPdriver
                     line += " " + Marshal.PtrToStringAnsi(data.lpData, data.cbData);
                 }
                 Console.WriteLine(line);
+                // Also to the file named by SPDRIVER_STANDIN_LOG, for a test that does not start
+                // this program itself and so cannot read its output.
+                string log = Environment.GetEnvironmentVariable("SPDRIVER_STANDIN_LOG");
+                if (log != null)
+                {
+                    File.AppendAllText(log, line + Environment.NewLine);
+                }
                 list.Items.Add(line);
                 list.TopIndex = list.Items.Count - 1;
             }
