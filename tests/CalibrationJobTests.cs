@@ -1,7 +1,5 @@
 using System;
 using System.Drawing;
-using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -14,33 +12,11 @@ namespace SPdriver.Tests
     public class CalibrationJobTests
     {
         /// <summary>
-        /// Runs a method of SP3 on the UI thread and waits for it.
-        /// </summary>
-        private static object Run(string name, params object[] args)
-        {
-            return Driver.OnUi(() => typeof(SP3).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(Driver.Form, args));
-        }
-
-        private static Point Tap(int x, int y)
-        {
-            Driver.Pen("down " + x + " " + y);
-            Point down = (Point)Driver.OnUi(() => Cursor.Position);
-            Driver.Pen("up");
-            return down;
-        }
-
-        private static void AssertNear(Point expected, Point actual, int pixels)
-        {
-            Assert.True(Math.Abs(expected.X - actual.X) <= pixels && Math.Abs(expected.Y - actual.Y) <= pixels,
-                "expected about " + expected + ", got " + actual);
-        }
-
-        /// <summary>
         /// The mask as the camera's flash holds it: block 0x20 (tag 0x0B), P1..P4 as LE16 X, Y from 0x25.
         /// </summary>
         private static Point[] FlashMask()
         {
-            byte[] flash = File.ReadAllBytes(Path.Combine(Environment.GetEnvironmentVariable("SPDRIVER_SIM"), "flash.bin"));
+            byte[] flash = Driver.Flash();
             Point[] mask = new Point[4];
             for (int i = 0; i < 4; i++)
             {
@@ -64,8 +40,8 @@ namespace SPdriver.Tests
             SP3.MaskP2 = mask[1];
             SP3.MaskP3 = mask[2];
             SP3.MaskP4 = mask[3];
-            Run("UpdateMask");
-            Run("saveCalibrationData");
+            Driver.Run("UpdateMask");
+            Driver.Run("saveCalibrationData");
         }
 
         [Fact]
@@ -95,8 +71,8 @@ namespace SPdriver.Tests
                 {
                     Assert.Equal("(" + camera[i].X + "," + camera[i].Y + ")", Driver.Get<Label>("Pt" + (i + 1) + "_list").Text);
                 }
-                AssertNear(targets[0], Tap(touched[0].X, touched[0].Y), 4);
-                AssertNear(targets[3], Tap(touched[3].X, touched[3].Y), 4);
+                Driver.AssertNear(targets[0], Driver.Tap(touched[0].X, touched[0].Y), 4);
+                Driver.AssertNear(targets[3], Driver.Tap(touched[3].X, touched[3].Y), 4);
             }
             finally
             {
@@ -104,7 +80,7 @@ namespace SPdriver.Tests
                 {
                     if (Driver.Get<bool>("IntoCalibration"))
                     {
-                        Run("CalibrationForm_KeyDown", null, new KeyEventArgs(Keys.Escape));
+                        Driver.Run("CalibrationForm_KeyDown", null, new KeyEventArgs(Keys.Escape));
                     }
                     Driver.Set("ModuleCalibration", false);
                     Array.Copy(oldX, Driver.Get<float[]>("srcX"), 4);
@@ -112,8 +88,8 @@ namespace SPdriver.Tests
                     Warper warper = Driver.Get<Warper>("warper");
                     warper.setSource(oldX[0], oldY[0], oldX[1], oldY[1], oldX[2], oldY[2], oldX[3], oldY[3]);
                     warper.computeWarp();
-                    Run("SetDigitalGain", oldX, oldY);
-                    Run("saveCalibrationData");
+                    Driver.Run("SetDigitalGain", oldX, oldY);
+                    Driver.Run("saveCalibrationData");
                     return null;
                 });
             }
@@ -146,7 +122,7 @@ namespace SPdriver.Tests
                 {
                     float x = 0, y = 0;
                     toCamera.warp(corners[i].X, corners[i].Y, ref x, ref y);
-                    AssertNear(new Point((int)x, (int)y), mask[i], 160);
+                    Driver.AssertNear(new Point((int)x, (int)y), mask[i], 160);
                 }
             }
             finally
@@ -191,7 +167,7 @@ namespace SPdriver.Tests
                     if (dialog != null && dialog.Visible)
                     {
                         dialog.Close();
-                        Run("StartHID");
+                        Driver.Run("StartHID");
                     }
                     string[] names = { "P1X", "P1Y", "P2X", "P2Y", "P3X", "P3Y", "P4X", "P4Y" };
                     for (int i = 0; i < 8; i++)

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -23,22 +22,9 @@ namespace SPdriver.Tests
             Driver.Form.BeginInvoke((MethodInvoker)(() => Driver.Get<ToolStripMenuItem>(item).PerformClick()));
         }
 
-        /// <summary>
-        /// Runs a method of SP3 on the UI thread and waits for it.
-        /// </summary>
-        private static void Run(string method, params object[] args)
-        {
-            Driver.OnUi(() => typeof(SP3).GetMethod(method, Member).Invoke(Driver.Form, args));
-        }
-
         private static bool TrayMenuEnabled()
         {
             return Driver.Get<ContextMenuStrip>("contextMenuStrip1").Enabled;
-        }
-
-        private static byte[] Flash()
-        {
-            return File.ReadAllBytes(Path.Combine(Environment.GetEnvironmentVariable("SPDRIVER_SIM"), "flash.bin"));
         }
 
         /// <summary>
@@ -113,12 +99,6 @@ namespace SPdriver.Tests
             Win32Api.SendInput(2, input, 0);
         }
 
-        private static void AssertNear(Point expected, Point? actual, int pixels)
-        {
-            Assert.True(actual.HasValue && Math.Abs(expected.X - actual.Value.X) <= pixels && Math.Abs(expected.Y - actual.Value.Y) <= pixels,
-                "expected about " + expected + ", got " + actual);
-        }
-
         [Fact]
         public void PreviewShowsThePensSpotWhereTheCameraSeesIt()
         {
@@ -132,7 +112,7 @@ namespace SPdriver.Tests
                 Driver.Pen("down 1000 250", 0);
                 Point? spot = null;
                 Driver.WaitFor(() => (spot = SpotOnScreen(preview.pictureBox1)) != null, 5000);
-                AssertNear(new Point(1000, 250), spot, 16);
+                Driver.AssertNear(new Point(1000, 250), spot, 16);
                 Driver.Pen("up", 0);
                 Assert.True(Driver.WaitFor(() => SpotOnScreen(preview.pictureBox1) == null, 5000));
             }
@@ -142,7 +122,7 @@ namespace SPdriver.Tests
                 // program; closing it and stopping the images does the rest.
                 Driver.Pen("up");
                 Driver.OnUi(() => { preview.Close(); return null; });
-                Run("StopLoadImage");
+                Driver.Run("StopLoadImage");
                 Driver.OnUi(() => Driver.Get<ContextMenuStrip>("contextMenuStrip1").Enabled = true);
             }
         }
@@ -159,7 +139,7 @@ namespace SPdriver.Tests
                 // A capture: the whole frame with the pen's spot where it touches.
                 Driver.Pen("down 300 600");
                 Driver.OnUi(() => { dialog.btn_fullpreview.PerformClick(); return null; });
-                AssertNear(new Point(300, 600), SpotOnScreen(dialog.pictureBox1), 8);
+                Driver.AssertNear(new Point(300, 600), SpotOnScreen(dialog.pictureBox1), 8);
                 Driver.Pen("up", 0);
 
                 // Regions shown, gain 9 clicked into cells (1,2) and (3,0) with the pointer.
@@ -172,7 +152,7 @@ namespace SPdriver.Tests
                 }
                 Driver.OnUi(() => { dialog.btn_Update.PerformClick(); return null; });
                 // Flash 0x41..0x59 holds the 5x5 table, RegionGain[i, j] at 0x41 + 5i + j.
-                byte[] flash = Flash();
+                byte[] flash = Driver.Flash();
                 for (int i = 0; i < 5; i++)
                 {
                     for (int j = 0; j < 5; j++)
@@ -200,8 +180,8 @@ namespace SPdriver.Tests
                     Driver.Form.UpdateDigitalGain(1);
                     return null;
                 });
-                Run("StopLoadImage");
-                Run("btn_writeFlash_Click", null, EventArgs.Empty);
+                Driver.Run("StopLoadImage");
+                Driver.Run("btn_writeFlash_Click", null, EventArgs.Empty);
             }
         }
 
@@ -221,7 +201,7 @@ namespace SPdriver.Tests
                 Driver.OnUi(() => { dialog.btn_Threshold_Exit.PerformClick(); return null; });
                 Assert.True(dialog.IsDisposed);
                 Assert.True(TrayMenuEnabled());
-                byte[] flash = Flash();
+                byte[] flash = Driver.Flash();
                 Assert.Equal(30, flash[1] + flash[2] * 256);
                 Assert.Equal(30m, (decimal)Driver.OnUi(() => threshold.Value));
             }
@@ -233,7 +213,7 @@ namespace SPdriver.Tests
                     threshold.Value = before;
                     return Driver.Get<ContextMenuStrip>("contextMenuStrip1").Enabled = true;
                 });
-                Run("btn_writeFlash_Click", null, EventArgs.Empty);
+                Driver.Run("btn_writeFlash_Click", null, EventArgs.Empty);
             }
         }
 
@@ -259,7 +239,7 @@ namespace SPdriver.Tests
             }
             finally
             {
-                Run("InstallationOFFMenuItem_Click", null, EventArgs.Empty);
+                Driver.Run("InstallationOFFMenuItem_Click", null, EventArgs.Empty);
             }
         }
 

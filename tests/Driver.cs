@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -116,6 +117,44 @@ namespace SPdriver.Tests
                 }
                 return false;
             }), 10000);
+        }
+
+        /// <summary>
+        /// Runs a method of SP3 on the UI thread and waits for it.
+        /// </summary>
+        public static object Run(string name, params object[] args)
+        {
+            return OnUi(() => typeof(SP3).GetMethod(name, Member).Invoke(form, args));
+        }
+
+        /// <summary>
+        /// The simulated camera's flash as it is now.
+        /// </summary>
+        public static byte[] Flash()
+        {
+            return File.ReadAllBytes(Path.Combine(Environment.GetEnvironmentVariable("SPDRIVER_SIM"), "flash.bin"));
+        }
+
+        public static Point Pointer()
+        {
+            return (Point)OnUi(() => Cursor.Position);
+        }
+
+        /// <summary>
+        /// Touches a screen point with the pen and lifts it again; returns the pointer while down.
+        /// </summary>
+        public static Point Tap(int x, int y)
+        {
+            Pen("down " + x + " " + y);
+            Point down = Pointer();
+            Pen("up");
+            return down;
+        }
+
+        public static void AssertNear(Point expected, Point? actual, int pixels)
+        {
+            Assert.True(actual.HasValue && Math.Abs(expected.X - actual.Value.X) <= pixels && Math.Abs(expected.Y - actual.Value.Y) <= pixels,
+                "expected about " + expected + ", got " + actual);
         }
 
         public static bool WaitFor(Func<bool> condition, int ms)

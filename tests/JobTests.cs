@@ -12,28 +12,6 @@ namespace SPdriver.Tests
     /// </summary>
     public class JobTests
     {
-        private static Point Pointer()
-        {
-            return (Point)Driver.OnUi(() => Cursor.Position);
-        }
-
-        private static void AssertNear(Point expected, Point actual, int pixels)
-        {
-            Assert.True(Math.Abs(expected.X - actual.X) <= pixels && Math.Abs(expected.Y - actual.Y) <= pixels,
-                "expected about " + expected + ", got " + actual);
-        }
-
-        /// <summary>
-        /// Touches a screen point with the pen and lifts it again; returns the pointer while down.
-        /// </summary>
-        private static Point Tap(int x, int y)
-        {
-            Driver.Pen("down " + x + " " + y);
-            Point down = Pointer();
-            Driver.Pen("up");
-            return down;
-        }
-
         [Fact]
         public void StartFindsTheCameraReadsTheFlashAndEnablesTheDeviceMenus()
         {
@@ -71,12 +49,12 @@ namespace SPdriver.Tests
             {
                 System.Threading.Thread.Sleep(500);
                 Driver.Pen("down 640 400");
-                AssertNear(new Point(640, 400), Pointer(), 4);
+                Driver.AssertNear(new Point(640, 400), Driver.Pointer(), 4);
                 Driver.Pen("move 900 600");
-                AssertNear(new Point(900, 600), Pointer(), 4);
+                Driver.AssertNear(new Point(900, 600), Driver.Pointer(), 4);
                 Driver.Pen("up");
                 Assert.Equal(new[] { "down Left", "up Left" }, (string[])Driver.OnUi(() => clicks.ToArray()));
-                AssertNear(new Point(640, 400), downAt, 4);
+                Driver.AssertNear(new Point(640, 400), downAt, 4);
             }
             finally
             {
@@ -99,16 +77,16 @@ namespace SPdriver.Tests
                 SP3.MaskP3 = new Point(3000, 1900);
                 SP3.MaskP4 = new Point(1000, 1900);
                 Driver.OnUi(() => { maskEnabled.Checked = false; maskEnabled.Checked = true; return null; });
-                AssertNear(new Point(900, 400), Tap(900, 400), 4);
-                Tap(200, 400);
-                AssertNear(new Point(900, 400), Pointer(), 4);
+                Driver.AssertNear(new Point(900, 400), Driver.Tap(900, 400), 4);
+                Driver.Tap(200, 400);
+                Driver.AssertNear(new Point(900, 400), Driver.Pointer(), 4);
 
                 // Unticked, the camera reports everywhere, and only the program's touch area
                 // drops a point: above the screen's top-right corner, outside it.
                 Driver.OnUi(() => { maskEnabled.Checked = false; return null; });
-                AssertNear(new Point(200, 400), Tap(200, 400), 4);
-                Tap(1400, -400);
-                AssertNear(new Point(200, 400), Pointer(), 4);
+                Driver.AssertNear(new Point(200, 400), Driver.Tap(200, 400), 4);
+                Driver.Tap(1400, -400);
+                Driver.AssertNear(new Point(200, 400), Driver.Pointer(), 4);
             }
             finally
             {
@@ -124,14 +102,14 @@ namespace SPdriver.Tests
         public void TouchFunctionOffSendsNothing()
         {
             SP3 form = Driver.Form;
-            Point before = Tap(200, 200);
-            AssertNear(new Point(200, 200), before, 4);
+            Point before = Driver.Tap(200, 200);
+            Driver.AssertNear(new Point(200, 200), before, 4);
             Driver.Call("TouchFunctionOFFMenuItem_Click", null, EventArgs.Empty);
             try
             {
                 Assert.True(Driver.WaitFor(() => !Driver.Get<bool>("LaserONflag"), 3000));
-                Tap(700, 500);
-                Assert.Equal(before, Pointer());
+                Driver.Tap(700, 500);
+                Assert.Equal(before, Driver.Pointer());
             }
             finally
             {
@@ -149,7 +127,7 @@ namespace SPdriver.Tests
             {
                 Assert.True(Driver.WaitFor(() => Driver.Get<bool>("TouchDeviceFlag"), 3000));
                 // The camera hands the touch report to the system like a touch screen.
-                AssertNear(new Point(1000, 250), Tap(1000, 250), 4);
+                Driver.AssertNear(new Point(1000, 250), Driver.Tap(1000, 250), 4);
             }
             finally
             {
@@ -188,7 +166,7 @@ namespace SPdriver.Tests
             Assert.Equal(srcY, Driver.Get<float[]>("srcY_1610"));
 
             // And a touch now lands where it is made.
-            AssertNear(new Point(500, 300), Tap(500, 300), 4);
+            Driver.AssertNear(new Point(500, 300), Driver.Tap(500, 300), 4);
         }
 
         [Fact]
@@ -216,7 +194,7 @@ namespace SPdriver.Tests
                     Assert.InRange(autoX[i], manualX[i] - 30, manualX[i] + 30);
                     Assert.InRange(autoY[i], manualY[i] - 30, manualY[i] + 30);
                 }
-                AssertNear(new Point(640, 400), Tap(640, 400), 8);
+                Driver.AssertNear(new Point(640, 400), Driver.Tap(640, 400), 8);
             }
             finally
             {

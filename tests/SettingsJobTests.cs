@@ -19,24 +19,6 @@ namespace SPdriver.Tests
         private const BindingFlags Member = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
         private const string RunKey = @"Software\Microsoft\Windows\CurrentVersion\Run";
 
-        private static Point Pointer()
-        {
-            return (Point)Driver.OnUi(() => Cursor.Position);
-        }
-
-        private static Point Tap(int x, int y)
-        {
-            Driver.Pen("down " + x + " " + y);
-            Point down = Pointer();
-            Driver.Pen("up");
-            return down;
-        }
-
-        private static void AssertNear(Point expected, Point actual)
-        {
-            Assert.True(Math.Abs(expected.X - actual.X) <= 4 && Math.Abs(expected.Y - actual.Y) <= 4, "expected about " + expected + ", got " + actual);
-        }
-
         /// <summary>
         /// Clicks the control as the mouse does (a check box changes its tick first), without
         /// waiting, as a handler may open a message box.
@@ -56,11 +38,6 @@ namespace SPdriver.Tests
             {
                 return (byte[])camera.GetMethod("Register", Member).Invoke(null, new object[] { key });
             }
-        }
-
-        private static byte[] Flash()
-        {
-            return File.ReadAllBytes(Path.Combine(Environment.GetEnvironmentVariable("SPDRIVER_SIM"), "flash.bin"));
         }
 
         private static object RunValue()
@@ -150,7 +127,7 @@ namespace SPdriver.Tests
                 Click(Driver.Get<Button>("btn_writeFlash"));
                 // Returns once the click's handler has run.
                 Driver.OnUi(() => null);
-                byte[] flash = Flash();
+                byte[] flash = Driver.Flash();
                 Assert.Equal(new byte[] { 255, 0, 0x2C, 0x01, 24 }, new[] { flash[1], flash[2], flash[3], flash[4], flash[22] });
             }
             finally
@@ -202,14 +179,14 @@ namespace SPdriver.Tests
 
                 Driver.Call("RMKotKeyONToolStripMenuItem_Click", null, EventArgs.Empty);
                 Assert.True(Driver.WaitFor(() => File.ReadAllText(ini).Contains("DefaultON=1"), 3000));
-                Point elsewhere = Tap(1000, 650);
-                AssertNear(new Point(1000, 650), elsewhere);
-                Tap(1100, 150);
-                Assert.Equal(elsewhere, Pointer());
+                Point elsewhere = Driver.Tap(1000, 650);
+                Driver.AssertNear(new Point(1000, 650), elsewhere, 4);
+                Driver.Tap(1100, 150);
+                Assert.Equal(elsewhere, Driver.Pointer());
 
                 Driver.Call("RMKotKeyONToolStripMenuItem_Click", null, EventArgs.Empty);
                 Assert.True(Driver.WaitFor(() => File.ReadAllText(ini).Contains("DefaultON=0"), 3000));
-                AssertNear(new Point(1100, 150), Tap(1100, 150));
+                Driver.AssertNear(new Point(1100, 150), Driver.Tap(1100, 150), 4);
             }
             finally
             {
