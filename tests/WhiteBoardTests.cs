@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Windows.Forms;
 using Xunit;
 
 namespace SPdriver.Tests
@@ -29,10 +28,10 @@ namespace SPdriver.Tests
                 Assert.True(Driver.WaitFor(() => (window = Win32Api.FindWindow(null, "Dual Pen White Board")) != IntPtr.Zero, 10000));
                 // As at the start with the whiteboard there: points instead of the pointer.
                 Driver.Set("MouseorPoint", true);
-                System.Drawing.Point pointer = (System.Drawing.Point)Driver.OnUi(() => Cursor.Position);
+                System.Drawing.Point pointer = Driver.Pointer();
                 Driver.Pen("down 640 400");
                 Driver.Pen("up");
-                Assert.Equal(pointer, (System.Drawing.Point)Driver.OnUi(() => Cursor.Position));
+                Assert.Equal(pointer, Driver.Pointer());
                 // The stand-in's line for WM_COPYDATA ends with the text "1,x,y".
                 string line = null;
                 Assert.True(Driver.WaitFor(() => (line = Find(lines, "0x004A ")) != null, 3000));
@@ -47,13 +46,12 @@ namespace SPdriver.Tests
                 Win32Api.SendMessage(driver, 0x8011, IntPtr.Zero, IntPtr.Zero);
                 Driver.Pen("down 300 500");
                 Driver.Pen("up");
-                System.Drawing.Point moved = (System.Drawing.Point)Driver.OnUi(() => Cursor.Position);
-                Assert.InRange(moved.X, 296, 304);
-                Assert.InRange(moved.Y, 496, 504);
+                System.Drawing.Point moved = Driver.Pointer();
+                Driver.AssertNear(new System.Drawing.Point(300, 500), moved, 4);
                 Win32Api.SendMessage(driver, 0x8012, IntPtr.Zero, IntPtr.Zero);
                 Driver.Pen("down 900 200");
                 Driver.Pen("up");
-                Assert.Equal(moved, (System.Drawing.Point)Driver.OnUi(() => Cursor.Position));
+                Assert.Equal(moved, Driver.Pointer());
                 Assert.True(Driver.WaitFor(() => PointXs(lines).Exists(x => Math.Abs(x - 900) <= 4), 3000));
                 Assert.False(PointXs(lines).Exists(x => Math.Abs(x - 300) <= 4));
             }
