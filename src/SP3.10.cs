@@ -66,10 +66,14 @@ namespace SPdriver
                             // Output holds 65 bytes, so the device's input report length must not
                             // exceed that.
                             isWrite = Win32Api.ReadFile(OpenHIDHandle, Output, OpenCapabilities.InputReportByteLength, out bytes, ref ovl);
+                            if (!isWrite)
+                            {
+                                return;
+                            }
 
-                            // Reports of another type and failed reads don't advance i. The loop
-                            // keeps reading until all 69 numbered reports of this tile have
-                            // arrived or one arrives out of order.
+                            // A failed read ends the frame, and reports of another type don't
+                            // advance i. The loop keeps reading until all 69 numbered reports of
+                            // this tile have arrived or one arrives out of order.
                             if (Output[1] == 4)
                             {
                                 if (isWrite)
@@ -123,18 +127,22 @@ namespace SPdriver
                     }
                 }
                 // Only the top-left 376 × 240 of the 384 × 256 mosaic is kept.
+                PictureBuffer2.Dispose();
                 PictureBuffer2 = TempImage.Clone(cloneRect2, PixelFormat.Undefined);
                 Bitmap PictureBuffer1 = picSizeChanged(PictureBuffer2, 2);
+                TempImage.Dispose();
+                newBitmap.Dispose();
+                PictureBuffer2.Dispose();
                 if (MaskCeiling == false)
                 {
-                    laseradjustDialog.pictureBoxLaser.Image = (System.Drawing.Image)PictureBuffer1;
+                    ShowImage(laseradjustDialog.pictureBoxLaser, PictureBuffer1);
                 }
                 else
                 {
                     // When MaskCeiling is set, the picture is turned 180 degrees before it is
                     // shown.
                     PictureBuffer1.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipNone);
-                    laseradjustDialog.pictureBoxLaser.Image = (System.Drawing.Image)PictureBuffer1;
+                    ShowImage(laseradjustDialog.pictureBoxLaser, PictureBuffer1);
                 }
                 laseradjustDialog.pictureBoxLaser.Refresh();
             }
@@ -186,6 +194,10 @@ namespace SPdriver
                         for (int i = 0; i < 69; )
                         {
                             isWrite = Win32Api.ReadFile(OpenHIDHandle, Output, OpenCapabilities.InputReportByteLength, out bytes, ref ovl);
+                            if (!isWrite)
+                            {
+                                return;
+                            }
 
                             if (Output[1] == 4)
                             {
@@ -193,6 +205,7 @@ namespace SPdriver
                                 {
                                     if (Output[4] != i)
                                     {
+                                        Win32Api.HidD_FlushQueue(OpenHIDHandle);
                                         break;
                                     }
 
@@ -229,16 +242,20 @@ namespace SPdriver
                         }
                     }
                 }
+                PictureBuffer2.Dispose();
                 PictureBuffer2 = TempImage.Clone(cloneRect2, PixelFormat.Undefined);
                 Bitmap PictureBuffer1 = picSizeChanged(PictureBuffer2, 4);
+                TempImage.Dispose();
+                newBitmap.Dispose();
+                PictureBuffer2.Dispose();
                 if (MaskCeiling == false)
                 {
-                    laseradjustDialog.pictureBoxLaser.Image = (System.Drawing.Image)PictureBuffer1;
+                    ShowImage(laseradjustDialog.pictureBoxLaser, PictureBuffer1);
                 }
                 else
                 {
                     PictureBuffer1.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipNone);
-                    laseradjustDialog.pictureBoxLaser.Image = (System.Drawing.Image)PictureBuffer1;
+                    ShowImage(laseradjustDialog.pictureBoxLaser, PictureBuffer1);
                 }
                 laseradjustDialog.textBox1.Text = previewcounter.ToString();
                 laseradjustDialog.pictureBoxLaser.Refresh();
@@ -290,12 +307,13 @@ namespace SPdriver
                         for (int i = 0; i < 69; )
                         {
                             isWrite = Win32Api.ReadFile(OpenHIDHandle, Output, OpenCapabilities.InputReportByteLength, out bytes, ref ovl);
-                            // A failed read stops the image timer and runs Docheck, but the loop
-                            // carries on. The failed read does not advance i.
+                            // A failed read stops the image timer, runs Docheck and ends this
+                            // frame.
                             if (!isWrite)
                             {
                                 imagetimer.Stop();
                                 Docheck();
+                                return;
                             }
                             if (Output[1] == 4)
                             {
@@ -338,9 +356,12 @@ namespace SPdriver
                         }
                     }
                 }
+                PictureBuffer2.Dispose();
                 PictureBuffer2 = TempImage.Clone(cloneRect2, PixelFormat.Undefined);
                 Bitmap PictureBuffer1 = picSizeChanged(PictureBuffer2, 4);
-                previewDialog.pictureBox1.Image = (System.Drawing.Image)PictureBuffer1;
+                TempImage.Dispose();
+                PictureBuffer2.Dispose();
+                ShowImage(previewDialog.pictureBox1, PictureBuffer1);
                 previewDialog.pictureBox1.Refresh();
             }
             catch (Exception pExp)
@@ -390,6 +411,10 @@ namespace SPdriver
                         for (int i = 0; i < 69; )
                         {
                             isWrite = Win32Api.ReadFile(OpenHIDHandle, Output, OpenCapabilities.InputReportByteLength, out bytes, ref ovl);
+                            if (!isWrite)
+                            {
+                                return;
+                            }
                             if (Output[1] == 4)
                             {
                                 if (isWrite)
@@ -432,16 +457,20 @@ namespace SPdriver
                         }
                     }
                 }
+                PictureBuffer2.Dispose();
                 PictureBuffer2 = TempImage.Clone(cloneRect2, PixelFormat.Undefined);
                 Bitmap PictureBuffer1 = picSizeChanged(PictureBuffer2, 2);
+                TempImage.Dispose();
+                newBitmap.Dispose();
+                PictureBuffer2.Dispose();
                 if (MaskCeiling == false)
                 {
-                    previewDialog.pictureBox1.Image = (System.Drawing.Image)PictureBuffer1;
+                    ShowImage(previewDialog.pictureBox1, PictureBuffer1);
                 }
                 else
                 {
                     PictureBuffer1.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipNone);
-                    previewDialog.pictureBox1.Image = (System.Drawing.Image)PictureBuffer1;
+                    ShowImage(previewDialog.pictureBox1, PictureBuffer1);
                 }
                 previewDialog.pictureBox1.Refresh();
             }
@@ -477,12 +506,13 @@ namespace SPdriver
         {
             Global.fwstring = GetFWVersion();
             contextMenuStrip1.Update();
-            // The tray menu stays disabled while About is open, and only the OK button's handler
-            // turns it back on.
+            // The tray menu stays disabled while About is open, and comes back however it closes.
             notifyIcon1.ContextMenuStrip.Enabled = false;
             About_Dlg dlg = new About_Dlg();
             dlg.btn_OK.Click += new EventHandler(btn_OK_Click);
             dlg.ShowDialog();
+            notifyIcon1.ContextMenuStrip.Enabled = true;
+            dlg.Dispose();
         }
         void btn_OK_Click(object sender, EventArgs e)
         {
@@ -601,6 +631,9 @@ namespace SPdriver
             }
             g.DrawLine(p_2, new Point(0, 0), new Point(w_width, h_height));
             g.DrawLine(p_2, new Point(w_width, 0), new Point(0, h_height));
+            p_1.Dispose();
+            p_2.Dispose();
+            p_3.Dispose();
         }
         #endregion
         #region 图像处理
@@ -932,7 +965,7 @@ namespace SPdriver
                         // Counts white pixels in maxX across keyValue columns centred on
                         // startPoint.X, along the row midway between startPoint and endPoint.
                         // startX is the first white one found and endXPoint the last.
-                        movX = startPoint.X - keyValue / 2;
+                        movX = Math.Max(0, startPoint.X - keyValue / 2);
 
                         while (movX < startPoint.X + keyValue / 2 && (movX < _noPointSource.Width && movX >= 0))
                         {
@@ -980,13 +1013,13 @@ namespace SPdriver
 
                             List<Point> rectPointArrs = new List<Point>();
                             // The box runs from searchSize left of the start to 1.5 × searchSize
-                            // right of it, and 1.5 × searchSize down, clamped to 3008 × 1920. With
+                            // right of it, and 1.5 × searchSize down, clamped to the image. With
                             // searchSize 100 and a start at (1000, 500) it covers x 900 to 1149
                             // and y 500 to 649.
                             int rightLowPosition1 = startPoint.X + 1 * searchSize + (int)(0.5 * searchSize);
                             int rightLowPosition2 = startPoint.Y + 1 * searchSize + (int)(0.5 * searchSize);
-                            rightLowPosition1 = rightLowPosition1 < 3008 ? rightLowPosition1 : 3008;
-                            rightLowPosition2 = rightLowPosition2 < 1920 ? rightLowPosition2 : 1920;
+                            rightLowPosition1 = Math.Min(rightLowPosition1, resultRGBData.GetLength(0));
+                            rightLowPosition2 = Math.Min(rightLowPosition2, resultRGBData.GetLength(1));
                             int leftTopPosition1 = (startPoint.X - searchSize) < 1 ? 0 : (startPoint.X - searchSize);
                             for (int x1 = leftTopPosition1; x1 < rightLowPosition1; x1++)
                             {

@@ -258,7 +258,8 @@ namespace SPdriver
             for (int j = 1; j <= result.Height; j += starNum)
                 for (int i = 1; i <= result.Width; i += starNum)
                 {
-                    for (int k = j - 1; k <= j + starNum && k < result.Height; k++)
+                    count1 = count2 = 0;
+                    for (int k = j - 1; k < j + starNum && k < result.Height; k++)
                         for (int kk = i - 1; kk < i + starNum && kk < result.Width; kk++)
                         {
                             if ((resultRGBData[kk, k, 0] == 255) && (resultRGBData[kk, k, 1] == 255) && (resultRGBData[kk, k, 2] == 255))
@@ -271,7 +272,7 @@ namespace SPdriver
                         {
                             count1 = count2 = 0;
 
-                            for (int k = j - 1; k <= j + starNum && k < result.Height; k++)
+                            for (int k = j - 1; k < j + starNum && k < result.Height; k++)
                                 for (int kk = i - 1; kk < i + starNum && kk < result.Width; kk++)
                                     resultRGBData[kk, k, 0] = resultRGBData[kk, k, 1] = resultRGBData[kk, k, 2] = 0;
                         }
@@ -837,6 +838,10 @@ namespace SPdriver
                           // does not hold the core.
                           Thread.Sleep(0);
                           re = Win32Api.ReadFile(OpenHIDHandle, myWinHIDInReportBuffer, OpenCapabilities.InputReportByteLength, out m_BulkReadByteNum, ref HIDOverlapped);
+                          if (!re)
+                          {
+                              return;
+                          }
                           if (myWinHIDInReportBuffer[1] == 0x04)
                           {
                               if (re)
@@ -892,13 +897,17 @@ namespace SPdriver
               // The 768x512 work bitmap is cropped to 752x480 for the full view. The tile is
               // copied out on its own and enlarged three times with nearest-neighbour, 64 x 3 =
               // 192, so single pixels stay sharp.
-              fullpreviewDialog.pictureBox1.Image = (System.Drawing.Image)BitmapToImageSource.Clone(rectres, PixelFormat.Undefined);
+              ShowImage(fullpreviewDialog.pictureBox1, BitmapToImageSource.Clone(rectres, PixelFormat.Undefined));
 
+              TempBitmap.Dispose();
               TempBitmap = BitmapToImageSource.Clone(TarSize, PixelFormat.Undefined);
 
               FinalSource = picSizeChangedNoSmooth(TempBitmap, 3f);
+              TempBitmap.Dispose();
+              BitmapToImageSource.Dispose();
+              BitmapToImageSource1.Dispose();
         
-              fullpreviewDialog.pictureBox2.Image = (System.Drawing.Image)FinalSource;
+              ShowImage(fullpreviewDialog.pictureBox2, FinalSource);
               fullpreviewDialog.pictureBox2.Refresh();
 
               fullpreviewDialog.pictureBox1.Refresh();

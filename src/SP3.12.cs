@@ -731,7 +731,7 @@ namespace SPdriver
                         // tile by tile. The box gets a copy rather than bmp itself, which the next
                         // tiles keep writing.
                         btemp = (Bitmap)bmp.Clone(cutR, PixelFormat.DontCare);
-                        fullpreviewDialog.pictureBox1.Image = btemp;
+                        ShowImage(fullpreviewDialog.pictureBox1, btemp);
                         fullpreviewDialog.pictureBox1.Refresh();
                         #endregion
                     }
@@ -739,7 +739,7 @@ namespace SPdriver
 
                 //修正最後的fullpreviewDialog.pictureBox1.Image=bmp會使截圖時出現灰框
                 btemp = (Bitmap)bmp.Clone(cutR, PixelFormat.DontCare);
-                fullpreviewDialog.pictureBox1.Image = btemp;
+                ShowImage(fullpreviewDialog.pictureBox1, btemp);
                 fullpreviewDialog.pictureBox1.Refresh();
             }
             catch (Exception e)

@@ -23,7 +23,7 @@ namespace SPdriver
                 System.IO.Stream myStream = myAssembly.GetManifestResourceStream("SPdriver.Res.LaserBeamBar.png");
                 Bitmap myBitmap = new Bitmap(myStream);
                 #region Set LaserBarImage
-                laseradjustDialog.pictureBoxBar.Image = myBitmap;
+                ShowImage(laseradjustDialog.pictureBoxBar, myBitmap);
                 // Centres the preview at 60% of screen width and 50% of height: screenWidth − (0.4
                 // · screenWidth + w / 2) = 0.6 · screenWidth − w / 2. On a 1920-wide screen with a
                 // 752-wide box, X = 1152 − 376 = 776.
@@ -282,6 +282,7 @@ namespace SPdriver
                                 if (!Ret_ReadFile)
                                 {
                                     Docheck();
+                                    return;
                                 }
 
                                 if (ReceiveBuffer[1] == 0x04)
@@ -338,11 +339,15 @@ namespace SPdriver
                     #region 將影像變成188X120
                     // Crops the 192 × 128 grid to 188 × 120, dropping the right 4 columns and the
                     // bottom 8 rows.
+                    PicPartial.Dispose();
                     PicPartial = readimg.Clone(RectArea1, PixelFormat.Undefined);
                     #endregion
 
                     // Enlarging 188 × 120 by 4 gives 752 × 480.
                     FinalSource = picSizeChanged(PicPartial, 4d); //重新變大
+                    readimg.Dispose();
+                    LastSource.Dispose();
+                    PicPartial.Dispose();
                     DoCapture();
                 }
             }
@@ -385,6 +390,10 @@ namespace SPdriver
                 e.Graphics.DrawString("bar R2", t_font, redBrush, new Point(MaskP3.X / 4 + 15, MaskP3.Y / 4 - 10));
                 e.Graphics.DrawString("bar R3", t_font, redBrush, new Point((MaskP3.X + MaskP4.X) / 8 + 70, (MaskP4.Y + MaskP3.Y) / 8 + 20));
             }
+            t_Pen1.Dispose();
+            t_Pen2.Dispose();
+            t_font.Dispose();
+            redBrush.Dispose();
         }
         #endregion
         private void btn_Exit_Click(object sender, System.EventArgs e)

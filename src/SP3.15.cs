@@ -447,7 +447,7 @@ namespace SPdriver
                 {
                     // When the file is missing, an empty file is created and the process restarts.
                     // The points passed in are not written on this path.
-                    File.Create(hotkeypath1 + "\\HotKeys.ini");
+                    File.Create(hotkeypath1 + "\\HotKeys.ini").Close();
                     Program.Run.Close();
                     notifyIcon1.Visible = false;
                     Application.Restart();
@@ -610,7 +610,8 @@ namespace SPdriver
         /// <summary>
         /// Looks for the whiteboard application's entry under
         /// HKLM\SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths and returns the named value.
-        /// The literal string "Null" means the entry was not found, and callers compare against it.
+        /// The literal string "Null" means the entry or its value was not found, and callers compare
+        /// against it.
         /// </summary>
         private string GetRMRegistData(string name)
         {
@@ -628,7 +629,7 @@ namespace SPdriver
                 if (n == "LightboxEducation.Easiteach.Shell.exe")
                 {
                     RegistryKey key3=key2.OpenSubKey("LightboxEducation.Easiteach.Shell.exe"); ;
-                    string valueName = key3.GetValue(name).ToString(); 
+                    string valueName = key3.GetValue(name, "Null").ToString();
                     local.Close();
                     return valueName;
                 }

@@ -119,7 +119,7 @@ namespace SPdriver
                 targetred.Height = btmMap.Size.Height;
                 targetred.Width = btmMap.Size.Width;
                 targetred.BackColor = Color.Transparent;
-                targetred.Image = btmMap;
+                ShowImage(targetred, btmMap);
                 flashflag = true;
             }
             else
@@ -133,7 +133,7 @@ namespace SPdriver
                 targetred.Height = btmMap.Size.Height;
                 targetred.Width = btmMap.Size.Width;
                 targetred.BackColor = Color.Transparent;
-                targetred.Image = btmMap;
+                ShowImage(targetred, btmMap);
                 flashflag = false;
             }
                
@@ -170,6 +170,10 @@ namespace SPdriver
 
              worker.RunWorkerCompleted += (object sender,RunWorkerCompletedEventArgs e) =>
              {
+                 if (e.Error == null)
+                 {
+                     ((Bitmap)e.Result).Dispose();
+                 }
              };
               worker.RunWorkerAsync();
            

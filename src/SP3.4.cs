@@ -299,7 +299,7 @@ namespace SPdriver
             backgroundWorker_doCapture.RunWorkerCompleted +=
                 delegate(object sender, RunWorkerCompletedEventArgs e)
                 {
-                    laseradjustDialog.pictureBoxLaser.Image = (Bitmap)e.Result;
+                    ShowImage(laseradjustDialog.pictureBoxLaser, (Bitmap)e.Result);
                     laseradjustDialog.textBox1.Text = previewcounter.ToString();
                     laseradjustDialog.pictureBoxLaser.Refresh();
                     // The laser beam timer is started again only after this frame is on the
@@ -621,7 +621,7 @@ namespace SPdriver
                     // Missing file: an empty file is created and the program restarts. The tray
                     // icon is hidden before the kill so it does not stay behind, and nothing after
                     // this runs.
-                    File.Create(RMfolderName + "\\HotKeys.ini");
+                    File.Create(RMfolderName + "\\HotKeys.ini").Close();
                     Program.Run.Close();
                     notifyIcon1.Visible = false;
                     Application.Restart();

@@ -309,12 +309,16 @@ namespace SPdriver
 				Control_CMD[4] = 0;
 				Win32Api.WriteFile(OpenHIDHandle, Control_CMD, 65, out NumBytesWritten, IntPtr.Zero);
 				// The reply buffer is reused. Reading repeats until byte 1 echoes the command byte
-				// sent in Control_CMD[1], and every report read is copied into the control.
+				// sent in Control_CMD[1], and only that reply is copied into the control. A failed
+				// read leaves the controls as they are.
 				while (BufAck[1] != 4)
 				{
-					Win32Api.ReadFile(OpenHIDHandle, BufAck, 65, out NumberOfBytesRead, ref Overlapped);
-					numeric_threshold.Value = BufAck[6];
+					if (!Win32Api.ReadFile(OpenHIDHandle, BufAck, 65, out NumberOfBytesRead, ref Overlapped))
+					{
+						return;
+					}
 				}
+				numeric_threshold.Value = BufAck[6];
 				Control_CMD[0] = 0;
 				Control_CMD[1] = 3;
 				Control_CMD[2] = 16;
@@ -323,12 +327,15 @@ namespace SPdriver
 				// loop always reads before it can exit.
 				while (BufAck[1] != 3)
 				{
-					Win32Api.ReadFile(OpenHIDHandle, BufAck, 65, out NumberOfBytesRead, ref Overlapped);
-					// Replies carry 16-bit values low byte first. Byte 3 = 0x2C and byte 4 = 0x01
-					// give 1*256 + 44 = 300. The value must lie within the control's
-					// Minimum..Maximum, or setting Value throws ArgumentOutOfRangeException.
-					numeric_exposure.Value = BufAck[4] * 256 + BufAck[3];
+					if (!Win32Api.ReadFile(OpenHIDHandle, BufAck, 65, out NumberOfBytesRead, ref Overlapped))
+					{
+						return;
+					}
 				}
+				// Replies carry 16-bit values low byte first. Byte 3 = 0x2C and byte 4 = 0x01 give
+				// 1*256 + 44 = 300. The value must lie within the control's Minimum..Maximum, or
+				// setting Value throws ArgumentOutOfRangeException.
+				numeric_exposure.Value = BufAck[4] * 256 + BufAck[3];
 				Control_CMD[0] = 0;
 				Control_CMD[1] = 3;
 				Control_CMD[2] = 32;
@@ -339,9 +346,12 @@ namespace SPdriver
 				Win32Api.WriteFile(OpenHIDHandle, Control_CMD, 65, out NumBytesWritten, IntPtr.Zero);
 				while (BufAck[1] != 3)
 				{
-					Win32Api.ReadFile(OpenHIDHandle, BufAck, 65, out NumberOfBytesRead, ref Overlapped);
-					numeric_AGain.Value = BufAck[4] * 256 + BufAck[3];
+					if (!Win32Api.ReadFile(OpenHIDHandle, BufAck, 65, out NumberOfBytesRead, ref Overlapped))
+					{
+						return;
+					}
 				}
+				numeric_AGain.Value = BufAck[4] * 256 + BufAck[3];
 			}
 		}
 

@@ -460,6 +460,7 @@ namespace SPdriver
                 // The selection must be made before VID_List.Text is parsed below, as Text follows
                 // the selected item.
                 VID_List.SelectedIndex = 0;
+                if (notifyIcon1.Icon != null) notifyIcon1.Icon.Dispose();
                 notifyIcon1.Icon = new System.Drawing.Icon(GetType(), "Connect.ico");
 
                 ReconvertState(false);

@@ -428,8 +428,10 @@ namespace SPdriver
             {
                 gp1.DrawEllipse(bluepen, System.Convert.ToUInt32(pointarray[I].X) / 4, System.Convert.ToUInt32(pointarray[I].Y) / 4, 3, 3);
             }
+            foreach (IDisposable used in new IDisposable[] { gp1, redpen, bluepen, greenpen, blackpen, dr1, dr2, dr3, dr4 })
+                used.Dispose();
 
-            fullpreviewDialog.pictureBox1.Image = bmp1;
+            ShowImage(fullpreviewDialog.pictureBox1, bmp1);
             fullpreviewDialog.pictureBox1.Refresh();
         }
 
@@ -466,8 +468,10 @@ namespace SPdriver
             {
                 gp1.DrawEllipse(bluepen, System.Convert.ToUInt32(pointarray[I].X) / 4, System.Convert.ToUInt32(pointarray[I].Y) / 4, 3, 3);
             }
+            foreach (IDisposable used in new IDisposable[] { gp1, redpen, bluepen, greenpen, blackpen, dr1, dr2, dr3, dr4 })
+                used.Dispose();
 
-            thresholdDialog.pictureBox1.Image = bmp1;
+            ShowImage(thresholdDialog.pictureBox1, bmp1);
             thresholdDialog.pictureBox1.Refresh();
         }
 
@@ -508,8 +512,10 @@ namespace SPdriver
             {
                 gp1.DrawEllipse(bluepen, System.Convert.ToUInt32(pointarray[I].X) / 4, System.Convert.ToUInt32(pointarray[I].Y) / 4, 3, 3);
             }
+            foreach (IDisposable used in new IDisposable[] { gp1, redpen, bluepen, greenpen, blackpen, dr1, dr2, dr3, dr4 })
+                used.Dispose();
 
-            pictureBox1.Image = bmp1;
+            ShowImage(pictureBox1, bmp1);
             pictureBox1.Refresh();
         }
         public void SendFiveLightPoint(Point Newpoint, Point Newpoint2, Point Newpoint3, Point Newpoint4, Point Newpoint5)

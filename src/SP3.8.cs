@@ -46,6 +46,12 @@ namespace SPdriver
 						catch  {  }
 					}
 				}
+				// A read still pending after the wait is cancelled, as the next ReadFile reuses its
+				// buffer and OVERLAPPED.
+				if (Result != 0)
+				{
+					Win32Api.CancelIo(OpenHIDHandle);
+				}
 				// The manual-reset event must be cleared before the next ReadFile. If it stays
 				// set, the next wait returns at once and the stale buffer is shown again.
 				Win32Api.ResetEvent(EventObject);
@@ -81,6 +87,7 @@ namespace SPdriver
 				}
 				StartUp.Checked = false;
 			}
+			RKrun.Close();
 		}
 
 		private void ExecuteLightPenIII_Click(object sender, EventArgs e)
@@ -569,7 +576,7 @@ namespace SPdriver
 			PreMaskP1 = new Point((int)MaskdstX[0], (int)MaskdstY[0]);
 			UpdatePreMask();
 			target_img = new Bitmap(BlueBulb);
-			target.Image = (Image)target_img;
+			ShowImage(target, target_img);
 					}
 					
 					if (m_UPState && !m_DownState)
@@ -595,7 +602,7 @@ namespace SPdriver
 				m_UPState = false;
 				
 				target_img = new Bitmap(RedBulb);
-				target.Image = (Image)target_img;
+				ShowImage(target, target_img);
 					}
 					break;
 				case 2:
@@ -621,7 +628,7 @@ namespace SPdriver
 				PreMaskP4 = new Point((int)MaskdstX[3], (int)MaskdstY[3]);
 				UpdatePreMask();
 				target_img = new Bitmap(BlueBulb);
-				target.Image = (Image)target_img;
+				ShowImage(target, target_img);
 			}
 					}
 				
@@ -647,7 +654,7 @@ namespace SPdriver
 				m_UPState = false;
 				
 				target_img = new Bitmap(RedBulb);
-				target.Image = (Image)target_img;
+				ShowImage(target, target_img);
 					}
 					break;
 				case 3:
@@ -672,7 +679,7 @@ namespace SPdriver
 				UpdatePreMask();
 				
 				target_img = new Bitmap(BlueBulb);
-				target.Image = (Image)target_img;
+				ShowImage(target, target_img);
 			}
 					} 
 				
@@ -694,7 +701,7 @@ namespace SPdriver
 				m_UPState = false;
 				
 				target_img = new Bitmap(RedBulb);
-				target.Image = (Image)target_img;
+				ShowImage(target, target_img);
 					}
 					break;
 				case 4:
@@ -718,7 +725,7 @@ namespace SPdriver
 				UpdatePreMask();
 				
 				target_img = new Bitmap(BlueBulb);
-				target.Image = (Image)target_img;
+				ShowImage(target, target_img);
 			}
 					}
 					
@@ -737,7 +744,7 @@ namespace SPdriver
 				m_DownState = false;
 				m_UPState = false;
 				target_img = new Bitmap(RedBulb);
-				target.Image = (Image)target_img;
+				ShowImage(target, target_img);
 					}
 				break;
 				case 5:

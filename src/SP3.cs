@@ -188,7 +188,7 @@ namespace SPdriver
                                 // Icon(Type, string) looks up a manifest resource scoped to SP3's
                                 // namespace, so the resource name must match exactly.
                                 notifyIcon1.Icon = new Icon(this.GetType(), "Disconnect.ico");
-                                if (CompareDevice.VendorID != 0)
+                                if (this.CompareDevice.VendorID != 0)
                                 {
                                     if (Read_Write_Thread.IsAlive) Read_Write_Thread.Abort();
                                 }
@@ -426,6 +426,7 @@ namespace SPdriver
                                                 case 1:
                                                 case 2:
                                                 case 3:
+                                                    Win32Api.SetupDiDestroyDeviceInfoList(hDevInfoSet);
                                                     return;
                                                 default :
                                                     break;

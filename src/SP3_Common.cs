@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -87,16 +88,27 @@ namespace SPdriver
         /// </summary>
         private void button3_Click_1(object sender, EventArgs e)
         {
-            // Non-numeric text throws here. Points assigned before the failing box keep their new
-            // values, while later points and the redraw are skipped.
-            Global.MaskP1.X = Convert.ToInt32(textBoxP1X.Text);
-            Global.MaskP1.Y = Convert.ToInt32(textBoxP1Y.Text);
-            Global.MaskP2.X = Convert.ToInt32(textBoxP2X.Text);
-            Global.MaskP2.Y = Convert.ToInt32(textBoxP2Y.Text);
-            Global.MaskP3.X = Convert.ToInt32(textBoxP3X.Text);
-            Global.MaskP3.Y = Convert.ToInt32(textBoxP3Y.Text);
-            Global.MaskP4.X = Convert.ToInt32(textBoxP4X.Text);
-            Global.MaskP4.Y = Convert.ToInt32(textBoxP4Y.Text);
+            // A box that holds no number leaves all four points as they were, and nothing is sent.
+            Point[] before = { Global.MaskP1, Global.MaskP2, Global.MaskP3, Global.MaskP4 };
+            try
+            {
+                Global.MaskP1.X = Convert.ToInt32(textBoxP1X.Text);
+                Global.MaskP1.Y = Convert.ToInt32(textBoxP1Y.Text);
+                Global.MaskP2.X = Convert.ToInt32(textBoxP2X.Text);
+                Global.MaskP2.Y = Convert.ToInt32(textBoxP2Y.Text);
+                Global.MaskP3.X = Convert.ToInt32(textBoxP3X.Text);
+                Global.MaskP3.Y = Convert.ToInt32(textBoxP3Y.Text);
+                Global.MaskP4.X = Convert.ToInt32(textBoxP4X.Text);
+                Global.MaskP4.Y = Convert.ToInt32(textBoxP4Y.Text);
+            }
+            catch (Exception)
+            {
+                Global.MaskP1 = before[0];
+                Global.MaskP2 = before[1];
+                Global.MaskP3 = before[2];
+                Global.MaskP4 = before[3];
+                return;
+            }
             UpdateMask();
             DrawCalibrationPoint();
         }
@@ -119,13 +131,13 @@ namespace SPdriver
             // "95".
             string fileName = now.Year.ToString() + now.Month.ToString() + now.Day.ToString() + now.Hour.ToString() + now.Minute.ToString();
             saveFileDialog1.FileName = fileName;
-            // The filter sets only the extension; Image.Save(string) does not pick the encoder
-            // from it.
+            // The chosen filter picks the encoder: FilterIndex is 1-based, in the filter's order.
             saveFileDialog1.Filter = "PNG|*.png|BMP|*.bmp|Gif |*.gif|JPG|*.jpg";
             // The dialog opens only when a preview image exists.
             if (pictureBox1.Image != null && saveFileDialog1.ShowDialog() == DialogResult.OK)
             {
-                pictureBox1.Image.Save(saveFileDialog1.FileName);
+                ImageFormat[] formats = { ImageFormat.Png, ImageFormat.Bmp, ImageFormat.Gif, ImageFormat.Jpeg };
+                pictureBox1.Image.Save(saveFileDialog1.FileName, formats[saveFileDialog1.FilterIndex - 1]);
             }
         }
 
@@ -211,8 +223,9 @@ namespace SPdriver
             Rectangle bounds = Screen.PrimaryScreen.Bounds;
             width = bounds.Width;
             height = Screen.PrimaryScreen.Bounds.Height;
-            graphics.DrawLine(new Pen(Color.Black, 1f), new Point(0, 0), new Point(width, height));
-            graphics.DrawLine(new Pen(Color.Black, 1f), new Point(width, 0), new Point(0, height));
+            graphics.DrawLine(Pens.Black, new Point(0, 0), new Point(width, height));
+            graphics.DrawLine(Pens.Black, new Point(width, 0), new Point(0, height));
+            graphics.Dispose();
         }
 
         /// <summary>
@@ -300,10 +313,14 @@ namespace SPdriver
                 Win32Api.WriteFile(OpenHIDHandle, bufferW, 65, out NumberOfBytesWrite, IntPtr.Zero);
 
                 // bufferR starts zeroed, so at least one read runs. The loop keeps reading until
-                // byte 1 is 0x04, the same value the request wrote in bufferW[1].
+                // byte 1 is 0x04, the same value the request wrote in bufferW[1]; a failed read
+                // gives up with the empty version.
                 while (bufferR[1] != 0x04)
                 {
-                    Win32Api.ReadFile(OpenHIDHandle, bufferR, 65, out NumberOfBytesRead, ref overlapped);
+                    if (!Win32Api.ReadFile(OpenHIDHandle, bufferR, 65, out NumberOfBytesRead, ref overlapped))
+                    {
+                        return version;
+                    }
                 }
 
                 // Byte 11 only picks the suffix; any other value leaves it empty.

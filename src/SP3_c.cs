@@ -744,9 +744,9 @@ namespace SPdriver
                 textBoxP4X.Text ="" +MaskP4.X;
                 textBoxP4Y.Text ="" + MaskP4.Y;
                 
-                // Chooses the calibration points that match the primary screen's ratio. Only
-                // "4:3", "16:9" and "16:10" have their own sets. "5:4" and "others" both take the
-                // points read from the first block.
+                // Chooses the calibration points that match the primary screen's ratio. "4:3",
+                // "16:9", "16:10" and "5:4" have their own sets, and "others" takes the points read
+                // from the first block.
                 if (AS == "4:3")
                 {
                     srcX[0] = srcX_43[0];
@@ -790,6 +790,21 @@ namespace SPdriver
 
                     srcX[3] = srcX_1610[3];
                     srcY[3] = srcY_1610[3];
+
+                }
+                else if (AS == "5:4")
+                {
+                    srcX[0] = srcX_54[0];
+                    srcY[0] = srcY_54[0];
+
+                    srcX[1] = srcX_54[1];
+                    srcY[1] = srcY_54[1];
+
+                    srcX[2] = srcX_54[2];
+                    srcY[2] = srcY_54[2];
+
+                    srcX[3] = srcX_54[3];
+                    srcY[3] = srcY_54[3];
 
                 }
                 else

@@ -301,6 +301,19 @@ namespace SPdriver
                 return events.TryGetValue(h.ToInt32(), out e) && e.Reset();
             }
         }
+
+        /// <summary>
+        /// Drops the pending overlapped read, so its buffer gets no later report.
+        /// </summary>
+        internal static bool CancelRead(IntPtr h)
+        {
+            lock (Sync)
+            {
+                bool pending = devices.ContainsKey(h.ToInt32()) && pendingBuffer != null;
+                pendingBuffer = null;
+                return pending;
+            }
+        }
         #endregion
 
         #region WriteFile: output reports

@@ -85,6 +85,24 @@ namespace SPdriver.Tests
         }
 
         /// <summary>
+        /// Whether a picture the program showed has been disposed (GDI+ then refuses its size).
+        /// </summary>
+        private static bool Released(Image image)
+        {
+            return (bool)Driver.OnUi(() =>
+            {
+                try
+                {
+                    return image.Width < 0;
+                }
+                catch (ArgumentException)
+                {
+                    return true;
+                }
+            });
+        }
+
+        /// <summary>
         /// A left click of the X pointer at that screen point.
         /// </summary>
         private static void LeftClick(Point at)
@@ -115,6 +133,22 @@ namespace SPdriver.Tests
                 Driver.AssertNear(new Point(1000, 250), spot, 16);
                 Driver.Pen("up", 0);
                 Assert.True(Driver.WaitFor(() => SpotOnScreen(preview.pictureBox1) == null, 5000));
+
+                // Each new frame releases the one it replaces.
+                Image frame = (Image)Driver.OnUi(() => preview.pictureBox1.Image);
+                Assert.True(Driver.WaitFor(() => (bool)Driver.OnUi(() => preview.pictureBox1.Image != frame), 5000));
+                Assert.True(Released(frame));
+
+                // A camera that stops answering mid-frame: one "Info." box, then the frame ends.
+                IntPtr device = Driver.Get<IntPtr>("OpenHIDHandle");
+                form.BeginInvoke((MethodInvoker)(() =>
+                {
+                    Driver.Set("OpenHIDHandle", IntPtr.Zero);
+                    typeof(SP3).GetMethod("LoadShrunkImage2", Member).Invoke(form, null);
+                }));
+                Assert.True(Driver.Answer("Info.", DialogResult.Cancel));
+                Assert.False(Driver.Answer("Info.", DialogResult.Cancel, 2000), "the failed read was retried");
+                Driver.Set("OpenHIDHandle", device);
             }
             finally
             {
@@ -141,6 +175,21 @@ namespace SPdriver.Tests
                 Driver.OnUi(() => { dialog.btn_fullpreview.PerformClick(); return null; });
                 Driver.AssertNear(new Point(300, 600), SpotOnScreen(dialog.pictureBox1), 8);
                 Driver.Pen("up", 0);
+
+                // Another capture, and the quick scan, release the pictures they replace.
+                Image captured = (Image)Driver.OnUi(() => dialog.pictureBox1.Image);
+                Driver.OnUi(() => { dialog.btn_fullpreview.PerformClick(); return null; });
+                Assert.True(Released(captured));
+                Image[] shown = (Image[])Driver.OnUi(() =>
+                {
+                    dialog.QuickScancheckBox.Checked = true;
+                    dialog.btn_fullpreview.PerformClick();
+                    return new[] { dialog.pictureBox1.Image, dialog.pictureBox2.Image };
+                });
+                Assert.True(Driver.WaitFor(() => (bool)Driver.OnUi(() => dialog.pictureBox2.Image != shown[1]), 5000));
+                Driver.OnUi(() => dialog.QuickScancheckBox.Checked = false);
+                Assert.True(Released(shown[0]) && Released(shown[1]));
+                Driver.OnUi(() => { dialog.btn_fullpreview.PerformClick(); return null; });
 
                 // Regions shown, gain 9 clicked into cells (1,2) and (3,0) with the pointer.
                 Driver.OnUi(() => { dialog.AreacheckBox.Checked = true; dialog.numeric_DGain.Value = 9; return null; });
@@ -256,6 +305,13 @@ namespace SPdriver.Tests
                 Assert.Equal("Firmware Version:" + Environment.NewLine + "A :1.0.0_V1     B :1.0_V2",
                     (string)Driver.OnUi(() => about.Controls["labelFirmware"].Text));
                 Driver.OnUi(() => { about.btn_OK.PerformClick(); return null; });
+                Assert.True(Driver.WaitFor(() => (bool)Driver.OnUi(() => !about.Visible), 3000));
+                Assert.True(TrayMenuEnabled());
+
+                // Closed with its close box instead, it gives the tray menu back too.
+                Click("Menu_About");
+                about = Shown<About_Dlg>();
+                Driver.OnUi(() => about.DialogResult = DialogResult.Cancel);
                 Assert.True(Driver.WaitFor(() => (bool)Driver.OnUi(() => !about.Visible), 3000));
                 Assert.True(TrayMenuEnabled());
             }

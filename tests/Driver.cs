@@ -103,7 +103,7 @@ namespace SPdriver.Tests
         /// <summary>
         /// Answers the open message box with the given title, as its user would.
         /// </summary>
-        public static bool Answer(string title, DialogResult answer)
+        public static bool Answer(string title, DialogResult answer, int ms = 10000)
         {
             return WaitFor(() => (bool)OnUi(() =>
             {
@@ -116,7 +116,7 @@ namespace SPdriver.Tests
                     }
                 }
                 return false;
-            }), 10000);
+            }), ms);
         }
 
         /// <summary>

@@ -164,7 +164,7 @@ namespace SPdriver.Tests
         }
 
         [Fact]
-        public void UnplugAndPlugRestartTheProgramAndThenATouchMovesThePointer()
+        public void UnplugLeavesTheProgramWaitingAndPlugRestartsItThenATouchMovesThePointer()
         {
             string sim = Start(File.ReadAllBytes(Flash));
             try
@@ -172,10 +172,9 @@ namespace SPdriver.Tests
                 int first = Next(sim, 0);
                 Assert.True(first != 0 && Touch(sim, 300, 200), "the program did not start");
                 Pen(sim, "unplug");
-                int unplugged = Next(sim, first);
-                Assert.NotEqual(0, unplugged);
+                Assert.False(Driver.WaitFor(() => Next(sim, first, 0) != 0 || Programs(sim).Count == 0, 5000), "unplug restarted the program");
                 int plugged = 0;
-                Assert.True(Repeat(sim, "plug", () => (plugged = Next(sim, unplugged, 0)) != 0), "plug did not restart the program");
+                Assert.True(Repeat(sim, "plug", () => (plugged = Next(sim, first, 0)) != 0), "plug did not restart the program");
                 Assert.True(Touch(sim, 700, 500), "a touch after plug did not move the pointer");
             }
             finally

@@ -145,6 +145,38 @@ namespace SPdriver.Tests
         }
 
         [Fact]
+        public void TypedMaskCornersGoToTheCameraAndABoxWithoutANumberLeavesThemAsTheyWere()
+        {
+            SP3 form = Driver.Form;
+            Button apply = Driver.Get<Button>("button11");
+            TextBox p1x = Driver.Get<TextBox>("textBoxP1X"), p2y = Driver.Get<TextBox>("textBoxP2Y");
+            Point[] before = (Point[])Driver.OnUi(() => new[] { SP3.MaskP1, SP3.MaskP2, SP3.MaskP3, SP3.MaskP4 });
+            string[] typed = (string[])Driver.OnUi(() => new[] { p1x.Text, p2y.Text });
+            Func<object> click = () => typeof(Control).GetMethod("OnClick", Member).Invoke(apply, new object[] { EventArgs.Empty });
+            try
+            {
+                // P1's X moved by 8: the camera's mask register 04 01 04 gets it at [5..6].
+                int x = before[0].X + 8;
+                Driver.OnUi(() => p1x.Text = x.ToString());
+                Driver.OnUi(click);
+                Assert.Equal(x, SP3.MaskP1.X);
+                Assert.Equal(x, Register(0x0404)[5] + Register(0x0404)[6] * 256);
+
+                // A box without a number: no corner changes, and nothing is sent.
+                Driver.OnUi(() => { p1x.Text = (x + 8).ToString(); return p2y.Text = "ab"; });
+                Driver.OnUi(click);
+                Assert.Equal(new Point(x, before[0].Y), SP3.MaskP1);
+                Assert.Equal(before[1], SP3.MaskP2);
+                Assert.Equal(x, Register(0x0404)[5] + Register(0x0404)[6] * 256);
+            }
+            finally
+            {
+                Driver.OnUi(() => { p1x.Text = typed[0]; return p2y.Text = typed[1]; });
+                Driver.OnUi(click);
+            }
+        }
+
+        [Fact]
         public void RmHotkeyOnOffIsStoredAndDecidesWhetherATouchOnSlotOneMovesThePointer()
         {
             SP3 form = Driver.Form;
@@ -154,6 +186,17 @@ namespace SPdriver.Tests
             string caption = (string)Driver.OnUi(() => menu.Text);
             int record = Driver.Get<int>("ONOFFRecord");
             Point[] slots = (Point[])Driver.Get<Point[]>("HotkeyList").Clone();
+            // Mono keeps the registry in folders named in lower case, where Windows' registry ignores
+            // case: the whiteboard's App Paths entry is made under both spellings, and the first
+            // folder made is removed again.
+            Type folders = typeof(RegistryKey).Assembly.GetType("Microsoft.Win32.KeyHandler");
+            string dir = Path.Combine((string)folders.GetProperty("MachineStore", Member).GetValue(null), "LocalMachine"), made = null;
+            foreach (string name in new[] { "software", "microsoft", "windows", "currentversion", "app paths", "lightboxeducation.easiteach.shell.exe" })
+            {
+                dir = Path.Combine(dir, name);
+                made = made ?? (Directory.Exists(dir) ? null : dir);
+            }
+            string entry = Path.Combine(Path.GetDirectoryName(dir), "LightboxEducation.Easiteach.Shell.exe");
             // The slots' hit areas, read again below into new paths.
             string[] names = new string[20];
             object[] areas = new object[20];
@@ -187,9 +230,22 @@ namespace SPdriver.Tests
                 Driver.Call("RMKotKeyONToolStripMenuItem_Click", null, EventArgs.Empty);
                 Assert.True(Driver.WaitFor(() => File.ReadAllText(ini).Contains("DefaultON=0"), 3000));
                 Driver.AssertNear(new Point(1100, 150), Driver.Tap(1100, 150), 4);
+
+                // The whiteboard's App Paths entry without a Path value: slot 2 is still found.
+                Directory.CreateDirectory(dir);
+                Directory.CreateDirectory(entry);
+                Assert.Equal(2, (int)Driver.Run("RMcheckHotKeyPointInArea", 1100.0, 183.0));
             }
             finally
             {
+                if (Directory.Exists(entry))
+                {
+                    Directory.Delete(entry, true);
+                }
+                if (made != null && Directory.Exists(made))
+                {
+                    Directory.Delete(made, true);
+                }
                 File.WriteAllText(ini, saved);
                 Driver.Set("ONOFFRecord", record);
                 Driver.Set("HotkeyList", slots);
