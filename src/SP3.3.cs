@@ -679,11 +679,14 @@ namespace SPdriver
                     int reportID = 0;
                     
                     // One reply is taken as 80 accepted reports of 60 samples, which is 4800
-                    // samples and exactly one 80x60 tile. The loop ends only once 80 reports
-                    // starting with 0x04 have arrived.
+                    // samples and exactly one 80x60 tile. The loop ends once 80 reports starting
+                    // with 0x04 have arrived, or at a failed read, which ends the preload.
                     for(int flag = 0;flag < 20*4; )
                     {
-                        Win32Api.ReadFile(OpenHIDHandle , inbuf , 64 , out ReceivedCount, ref overLappedNull );
+                        if (!Win32Api.ReadFile(OpenHIDHandle , inbuf , 64 , out ReceivedCount, ref overLappedNull ))
+                        {
+                            return;
+                        }
                         
                         // Reports with any other first byte are dropped and do not count toward
                         // the total.
