@@ -523,10 +523,10 @@ namespace SPdriver
                             else
                                 AngelX = ConvertPositionAngel(new Point(HotkeyList[0].X, HotkeyList[0].Y), new Point(HotkeyList[9].X, HotkeyList[9].Y)) / 360 * 2 * Math.PI;   // u is type, a:5
                             ptsbuffer[0].X = -Size;
-                            ptsbuffer[0].Y = (int)(Size);
-                            ptsbuffer[1].X = (int)(Size);
-                            ptsbuffer[1].Y = (int)(Size);
-                            ptsbuffer[2].X = (int)(Size);
+                            ptsbuffer[0].Y = Size;
+                            ptsbuffer[1].X = Size;
+                            ptsbuffer[1].Y = Size;
+                            ptsbuffer[2].X = Size;
                             ptsbuffer[2].Y = -Size;
                             ptsbuffer[3].X = -Size;
                             ptsbuffer[3].Y = -Size;

@@ -213,30 +213,30 @@ namespace SPdriver
 						// target is centred by subtracting half its size, so with width 1920,
 						// margin 0.1 and a 40-wide target, X = 1920 - 192 - 20 = 1708.
 						target3.Location = new System.Drawing.Point((int)(screenWidth - (int)(screenWidth * calibrationMargin3) - target3.Width / 2)
-						                                        , (int)((float)(screenHeight) * calibrationMargin3) - target3.Height / 2);
+						                                        , (int)(screenHeight * calibrationMargin3) - target3.Height / 2);
 					} else {
 						target3.Location = new System.Drawing.Point((int)(screenWidth * calibrationMargin3)  - target3.Width / 2
-						                                            , (int)screenHeight - (int)((float)(screenHeight) * calibrationMargin3) - target3.Height / 2);
+						                                            , (int)screenHeight - (int)(screenHeight * calibrationMargin3) - target3.Height / 2);
 					}
 					Masktarget_Click();
 					break;
 				case 3:
 					if (MaskCeiling) {
 						target3.Location = new System.Drawing.Point((int)(screenWidth * calibrationMargin3) - target3.Width / 2
-						                                            , (int)screenHeight - (int)((float)(screenHeight) * calibrationMargin3) - target3.Height / 2);
+						                                            , (int)screenHeight - (int)(screenHeight * calibrationMargin3) - target3.Height / 2);
 					} else {
 						target3.Location = new System.Drawing.Point((int)(screenWidth - (int)(screenWidth * calibrationMargin3) - target3.Width / 2)
-						                                            , (int)((float)(screenHeight) * calibrationMargin3) - target3.Height / 2);
+						                                            , (int)(screenHeight * calibrationMargin3) - target3.Height / 2);
 					}
 					Masktarget_Click();
 					break;
 				case 4:
 					if (MaskCeiling) {
 						target3.Location = new System.Drawing.Point((int)(screenWidth * calibrationMargin3) -target3.Width / 2
-						                                            , (int)((float)(screenHeight) * calibrationMargin3) - target3.Height / 2);
+						                                            , (int)(screenHeight * calibrationMargin3) - target3.Height / 2);
 					} else {
 						target3.Location = new System.Drawing.Point((int)(screenWidth - (int)(screenWidth * calibrationMargin3) - target3.Width / 2)
-						                                            , (int)screenHeight - (int)((float)(screenHeight) * calibrationMargin3) - target3.Height / 2);
+						                                            , (int)screenHeight - (int)(screenHeight * calibrationMargin3) - target3.Height / 2);
 					}
 					Masktarget_Click();
 					break;
@@ -622,7 +622,7 @@ namespace SPdriver
 			
 			// The release is armed only after the pen moves more than a fifth of the screen from
 			// the previous corner. At 1080 high, that is 216 pixels.
-			if(Math.Abs(PreMaskdstY[3] - FinalMaskdstY[0]) > (((float)screenHeight) / 5))
+			if(Math.Abs(PreMaskdstY[3] - FinalMaskdstY[0]) > (screenHeight / 5))
 			{
 				m_UPState = true;
 				PreMaskP4 = new Point((int)MaskdstX[3], (int)MaskdstY[3]);
@@ -672,7 +672,7 @@ namespace SPdriver
 			PreMaskdstX[1] = x;
 			PreMaskdstY[1] = y;
 			MaskCalibrationForm.textBox1.Text  = x.ToString() + "--" + y.ToString();
-			if(Math.Abs(PreMaskdstX[1] - MaskdstX[3]) > (((float)screenWidth) / 5))
+			if(Math.Abs(PreMaskdstX[1] - MaskdstX[3]) > (screenWidth / 5))
 			{
 				m_UPState = true;
 				PreMaskP2 = new Point((int)MaskdstX[1], (int)MaskdstY[1]);
@@ -718,7 +718,7 @@ namespace SPdriver
 			PreMaskdstX[2] = x;
 			PreMaskdstY[2] = y;
 			MaskCalibrationForm.textBox1.Text  = x.ToString() + "--" + y.ToString() + "MASK" + MaskdstX[2].ToString() + "--" + MaskdstY[2].ToString();
-			if(Math.Abs(PreMaskdstY[2] - MaskdstY[1]) > (((float)screenHeight) / 5))
+			if(Math.Abs(PreMaskdstY[2] - MaskdstY[1]) > (screenHeight / 5))
 			{
 				m_UPState = true;
 				PreMaskP3 = new Point((int)MaskdstX[2], (int)MaskdstY[2]);

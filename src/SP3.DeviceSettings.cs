@@ -535,28 +535,28 @@ namespace SPdriver
 				Control_CMD[3] = 4;
 				// Unlike UpdatePreMask, this forces byte 4 to 1 regardless of checkBox2.
 				Control_CMD[4] = 1;
-				Control_CMD[5] = (byte)((int)PreMaskP1.X & 0xFF);
+				Control_CMD[5] = (byte)(PreMaskP1.X & 0xFF);
 				// Shift binds tighter than &, so this is (X >> 8) & 0xFF, the high byte. X = 1000
 				// puts 232 in byte 5 and 3 in byte 6. Only the low 16 bits of each coordinate are
 				// sent.
-				Control_CMD[6] = (byte)((int)PreMaskP1.X >> 8 & 0xFF);
-				Control_CMD[7] = (byte)((int)PreMaskP1.Y & 0xFF);
-				Control_CMD[8] = (byte)((int)PreMaskP1.Y >> 8 & 0xFF);
+				Control_CMD[6] = (byte)(PreMaskP1.X >> 8 & 0xFF);
+				Control_CMD[7] = (byte)(PreMaskP1.Y & 0xFF);
+				Control_CMD[8] = (byte)(PreMaskP1.Y >> 8 & 0xFF);
 
-				Control_CMD[9] = (byte)((int)PreMaskP2.X & 0xFF);
-				Control_CMD[10] = (byte)((int)PreMaskP2.X >> 8 & 0xFF);
-				Control_CMD[11] = (byte)((int)PreMaskP2.Y & 0xFF);
-				Control_CMD[12] = (byte)((int)PreMaskP2.Y >> 8 & 0xFF);
+				Control_CMD[9] = (byte)(PreMaskP2.X & 0xFF);
+				Control_CMD[10] = (byte)(PreMaskP2.X >> 8 & 0xFF);
+				Control_CMD[11] = (byte)(PreMaskP2.Y & 0xFF);
+				Control_CMD[12] = (byte)(PreMaskP2.Y >> 8 & 0xFF);
 
-				Control_CMD[13] = (byte)((int)PreMaskP3.X & 0xFF);
-				Control_CMD[14] = (byte)((int)PreMaskP3.X >> 8 & 0xFF);
-				Control_CMD[15] = (byte)((int)PreMaskP3.Y & 0xFF);
-				Control_CMD[16] = (byte)((int)PreMaskP3.Y >> 8 & 0xFF);
+				Control_CMD[13] = (byte)(PreMaskP3.X & 0xFF);
+				Control_CMD[14] = (byte)(PreMaskP3.X >> 8 & 0xFF);
+				Control_CMD[15] = (byte)(PreMaskP3.Y & 0xFF);
+				Control_CMD[16] = (byte)(PreMaskP3.Y >> 8 & 0xFF);
 
-				Control_CMD[17] = (byte)((int)PreMaskP4.X & 0xFF);
-				Control_CMD[18] = (byte)((int)PreMaskP4.X >> 8 & 0xFF);
-				Control_CMD[19] = (byte)((int)PreMaskP4.Y & 0xFF);
-				Control_CMD[20] = (byte)((int)PreMaskP4.Y >> 8 & 0xFF);
+				Control_CMD[17] = (byte)(PreMaskP4.X & 0xFF);
+				Control_CMD[18] = (byte)(PreMaskP4.X >> 8 & 0xFF);
+				Control_CMD[19] = (byte)(PreMaskP4.Y & 0xFF);
+				Control_CMD[20] = (byte)(PreMaskP4.Y >> 8 & 0xFF);
 				Win32Api.WriteFile(OpenHIDHandle, Control_CMD, 65, out NumBytesWritten, IntPtr.Zero);
 			}
 		}
@@ -586,25 +586,25 @@ namespace SPdriver
 				{
 					Control_CMD[4] = 0;
 				}
-				Control_CMD[5] = (byte)((int)PreMaskP1.X & 0xFF);
-				Control_CMD[6] = (byte)((int)PreMaskP1.X >> 8 & 0xFF);
-				Control_CMD[7] = (byte)((int)PreMaskP1.Y & 0xFF);
-				Control_CMD[8] = (byte)((int)PreMaskP1.Y >> 8 & 0xFF);
+				Control_CMD[5] = (byte)(PreMaskP1.X & 0xFF);
+				Control_CMD[6] = (byte)(PreMaskP1.X >> 8 & 0xFF);
+				Control_CMD[7] = (byte)(PreMaskP1.Y & 0xFF);
+				Control_CMD[8] = (byte)(PreMaskP1.Y >> 8 & 0xFF);
 
-				Control_CMD[9] = (byte)((int)PreMaskP2.X & 0xFF);
-				Control_CMD[10] = (byte)((int)PreMaskP2.X >> 8 & 0xFF);
-				Control_CMD[11] = (byte)((int)PreMaskP2.Y & 0xFF);
-				Control_CMD[12] = (byte)((int)PreMaskP2.Y >> 8 & 0xFF);
+				Control_CMD[9] = (byte)(PreMaskP2.X & 0xFF);
+				Control_CMD[10] = (byte)(PreMaskP2.X >> 8 & 0xFF);
+				Control_CMD[11] = (byte)(PreMaskP2.Y & 0xFF);
+				Control_CMD[12] = (byte)(PreMaskP2.Y >> 8 & 0xFF);
 
-				Control_CMD[13] = (byte)((int)PreMaskP3.X & 0xFF);
-				Control_CMD[14] = (byte)((int)PreMaskP3.X >> 8 & 0xFF);
-				Control_CMD[15] = (byte)((int)PreMaskP3.Y & 0xFF);
-				Control_CMD[16] = (byte)((int)PreMaskP3.Y >> 8 & 0xFF);
+				Control_CMD[13] = (byte)(PreMaskP3.X & 0xFF);
+				Control_CMD[14] = (byte)(PreMaskP3.X >> 8 & 0xFF);
+				Control_CMD[15] = (byte)(PreMaskP3.Y & 0xFF);
+				Control_CMD[16] = (byte)(PreMaskP3.Y >> 8 & 0xFF);
 
-				Control_CMD[17] = (byte)((int)PreMaskP4.X & 0xFF);
-				Control_CMD[18] = (byte)((int)PreMaskP4.X >> 8 & 0xFF);
-				Control_CMD[19] = (byte)((int)PreMaskP4.Y & 0xFF);
-				Control_CMD[20] = (byte)((int)PreMaskP4.Y >> 8 & 0xFF);
+				Control_CMD[17] = (byte)(PreMaskP4.X & 0xFF);
+				Control_CMD[18] = (byte)(PreMaskP4.X >> 8 & 0xFF);
+				Control_CMD[19] = (byte)(PreMaskP4.Y & 0xFF);
+				Control_CMD[20] = (byte)(PreMaskP4.Y >> 8 & 0xFF);
 				Win32Api.WriteFile(OpenHIDHandle, Control_CMD, 65, out NumBytesWritten, IntPtr.Zero);
 			}
 		}
@@ -632,25 +632,25 @@ namespace SPdriver
 				{
 					Control_CMD[4] = 0;
 				}
-				Control_CMD[5] = (byte)((int)MaskP1.X & 0xFF);
-				Control_CMD[6] = (byte)((int)MaskP1.X >> 8 & 0xFF);
-				Control_CMD[7] = (byte)((int)MaskP1.Y & 0xFF);
-				Control_CMD[8] = (byte)((int)MaskP1.Y >> 8 & 0xFF);
+				Control_CMD[5] = (byte)(MaskP1.X & 0xFF);
+				Control_CMD[6] = (byte)(MaskP1.X >> 8 & 0xFF);
+				Control_CMD[7] = (byte)(MaskP1.Y & 0xFF);
+				Control_CMD[8] = (byte)(MaskP1.Y >> 8 & 0xFF);
 
-				Control_CMD[9] = (byte)((int)MaskP2.X & 0xFF);
-				Control_CMD[10] = (byte)((int)MaskP2.X >> 8 & 0xFF);
-				Control_CMD[11] = (byte)((int)MaskP2.Y & 0xFF);
-				Control_CMD[12] = (byte)((int)MaskP2.Y >> 8 & 0xFF);
+				Control_CMD[9] = (byte)(MaskP2.X & 0xFF);
+				Control_CMD[10] = (byte)(MaskP2.X >> 8 & 0xFF);
+				Control_CMD[11] = (byte)(MaskP2.Y & 0xFF);
+				Control_CMD[12] = (byte)(MaskP2.Y >> 8 & 0xFF);
 
-				Control_CMD[13] = (byte)((int)MaskP3.X & 0xFF);
-				Control_CMD[14] = (byte)((int)MaskP3.X >> 8 & 0xFF);
-				Control_CMD[15] = (byte)((int)MaskP3.Y & 0xFF);
-				Control_CMD[16] = (byte)((int)MaskP3.Y >> 8 & 0xFF);
+				Control_CMD[13] = (byte)(MaskP3.X & 0xFF);
+				Control_CMD[14] = (byte)(MaskP3.X >> 8 & 0xFF);
+				Control_CMD[15] = (byte)(MaskP3.Y & 0xFF);
+				Control_CMD[16] = (byte)(MaskP3.Y >> 8 & 0xFF);
 
-				Control_CMD[17] = (byte)((int)MaskP4.X & 0xFF);
-				Control_CMD[18] = (byte)((int)MaskP4.X >> 8 & 0xFF);
-				Control_CMD[19] = (byte)((int)MaskP4.Y & 0xFF);
-				Control_CMD[20] = (byte)((int)MaskP4.Y >> 8 & 0xFF);
+				Control_CMD[17] = (byte)(MaskP4.X & 0xFF);
+				Control_CMD[18] = (byte)(MaskP4.X >> 8 & 0xFF);
+				Control_CMD[19] = (byte)(MaskP4.Y & 0xFF);
+				Control_CMD[20] = (byte)(MaskP4.Y >> 8 & 0xFF);
 				Win32Api.WriteFile(OpenHIDHandle, Control_CMD, 65, out NumBytesWritten, IntPtr.Zero);
 			}
 		}

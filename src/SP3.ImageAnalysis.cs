@@ -126,7 +126,7 @@ namespace SPdriver
                     for (int i = 0; i < nOffset; i++)
                     {
 
-                        int diff = Math.Abs((int)(*pRow1) - (int)(*pRow2));
+                        int diff = Math.Abs(*pRow1 - *pRow2);
                         if (diff < maxAnalysisValue)
                         {
                             *pRow1 = (byte)0;
@@ -228,11 +228,11 @@ namespace SPdriver
                 {
                     for (int i = 0; i < iW; i++)  //For W
                     {
-                        rgbData[i, j, 2] = (int)(*pRow);    //指向像素的RGB
+                        rgbData[i, j, 2] = *pRow;    //指向像素的RGB
                         pRow++;
-                        rgbData[i, j, 1] = (int)(*pRow);   
+                        rgbData[i, j, 1] = *pRow;   
                         pRow++;
-                        rgbData[i, j, 0] = (int)(*pRow);    
+                        rgbData[i, j, 0] = *pRow;    
                         // Same blue, green, red memory order as in setResultRGB, so index 2 is
                         // read first.
                         pRow++;                         //如果不是4的倍数，需要加一定字节
@@ -577,37 +577,37 @@ namespace SPdriver
 
                 target.Height = _bitmap.Size.Height;
                 target.Width = _bitmap.Size.Width;
-                target.Image = (Image)_bitmap;
+                target.Image = _bitmap;
 
                 target2.Height = _bitmap2.Size.Height;
                 target2.Width = _bitmap2.Size.Width;
-                target2.Image = (Image)_bitmap2;
+                target2.Image = _bitmap2;
 
                 target3.Height = _bitmap3.Size.Height;
                 target3.Width = _bitmap3.Size.Width;
-                target3.Image = (Image)_bitmap3;
+                target3.Image = _bitmap3;
 
                 target4.Height = _bitmap4.Size.Height;
                 target4.Width = _bitmap4.Size.Width;
-                target4.Image = (Image)_bitmap4;
+                target4.Image = _bitmap4;
                 //***********************************************************************
 
                 target5.Height = _bitmap5.Size.Height;
                 target5.Width = _bitmap5.Size.Width;
-                target5.Image = (Image)_bitmap5;
+                target5.Image = _bitmap5;
                 target5.Height = _bitmap5.Size.Height;
                 target5.Width = _bitmap5.Size.Width;
-                target5.Image = (Image)_bitmap5;
+                target5.Image = _bitmap5;
                 // target6 to target8 share _bitmap5 with target5.
                 target6.Height = _bitmap5.Size.Height;
                 target6.Width = _bitmap5.Size.Width;
-                target6.Image = (Image)_bitmap5;
+                target6.Image = _bitmap5;
                 target7.Height = _bitmap5.Size.Height;
                 target7.Width = _bitmap5.Size.Width;
-                target7.Image = (Image)_bitmap5;
+                target7.Image = _bitmap5;
                 target8.Height = _bitmap5.Size.Height;
                 target8.Width = _bitmap5.Size.Width;
-                target8.Image = (Image)_bitmap5;
+                target8.Image = _bitmap5;
 
                 // Each corner target is centred on a point inset by calibrationMargin of the
                 // screen size. On 1920x1080 with a margin of 0.1 and a 100x100 image, target sits
@@ -865,7 +865,7 @@ namespace SPdriver
                                           // stops before l would move past row 63.
                                           for (int l_i = 5; l_i <= 20; l_i++)
                                           {
-                                              test = System.Drawing.Color.FromArgb(255, (int)(myWinHIDInReportBuffer[l_i]), (int)(myWinHIDInReportBuffer[l_i]), (int)(myWinHIDInReportBuffer[l_i]));
+                                              test = System.Drawing.Color.FromArgb(255, myWinHIDInReportBuffer[l_i], myWinHIDInReportBuffer[l_i], myWinHIDInReportBuffer[l_i]);
                                               BitmapToImageSource.SetPixel(k + x, l + y, test);
                                               k++;
                                               if (k == 64)
@@ -877,7 +877,7 @@ namespace SPdriver
                                       else
                                           for (int l_i = 5; l_i <= 64; l_i++)
                                           {
-                                              test = System.Drawing.Color.FromArgb(255, (int)(myWinHIDInReportBuffer[l_i]), (int)(myWinHIDInReportBuffer[l_i]), (int)(myWinHIDInReportBuffer[l_i]));
+                                              test = System.Drawing.Color.FromArgb(255, myWinHIDInReportBuffer[l_i], myWinHIDInReportBuffer[l_i], myWinHIDInReportBuffer[l_i]);
                                               BitmapToImageSource.SetPixel(k + x, l + y, test);
                                               //*****************
                                               k++;

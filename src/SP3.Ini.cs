@@ -37,8 +37,8 @@ namespace SPdriver
 					srcY[3] = Convert.ToInt32(tINI.getKeyValue("defaults", "Y3"));
 					// NumericUpDown throws if the stored value lies outside the control's
 					// Minimum..Maximum.
-					numeric_threshold.Value = (decimal)Convert.ToInt32(tINI.getKeyValue("defaults", "Threshold"));
-					numeric_exposure.Value = (decimal)Convert.ToInt32(tINI.getKeyValue("defaults", "Exposure"));
+					numeric_threshold.Value = Convert.ToInt32(tINI.getKeyValue("defaults", "Threshold"));
+					numeric_exposure.Value = Convert.ToInt32(tINI.getKeyValue("defaults", "Exposure"));
 					MThreshold = (int)numeric_threshold.Value;
 					MExposure = (int)numeric_exposure.Value;
 					// Only 1 selects front mounting; any other value selects ceiling.
@@ -100,7 +100,7 @@ namespace SPdriver
 					Point maskP8 = MaskP4;
 					int y4 = maskP8.Y;
 					textBox8.Text = y4.ToString();
-					numeric_AGain.Value = (decimal)Convert.ToInt32(tINI.getKeyValue("defaults", "AGain"));
+					numeric_AGain.Value = Convert.ToInt32(tINI.getKeyValue("defaults", "AGain"));
 					SP3.Global.RegionGridX[0] = Convert.ToInt32(tINI.getKeyValue("defaults", "DRX0"));
 					SP3.Global.RegionGridX[1] = Convert.ToInt32(tINI.getKeyValue("defaults", "DRX1"));
 					SP3.Global.RegionGridX[2] = Convert.ToInt32(tINI.getKeyValue("defaults", "DRX2"));

@@ -539,12 +539,12 @@ namespace SPdriver
         {
             if (!b_IsPreviewOn)
             {
-                ListForHidDevice(CompareDevice, DeviceType_List.Text, (System.UInt32)3221225472, 3, false, false, 2);
+                ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472, 3, false, false, 2);
                 ModeSwitch(1);
             }
             else
             {
-                ListForHidDevice(CompareDevice, DeviceType_List.Text, (System.UInt32)3221225472, 3, false, false, 2);
+                ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472, 3, false, false, 2);
                 ModeSwitch(2);
             }
         }

@@ -131,7 +131,7 @@ namespace SPdriver
                                     // 64.
                                     for (j = 5; j <= 20; j++)
                                     {
-                                        c = System.Drawing.Color.FromArgb(0xFF, Convert.ToByte(InputReportBuffer[(int)j]), Convert.ToByte(InputReportBuffer[(int)j]), Convert.ToByte(InputReportBuffer[(int)j]));
+                                        c = System.Drawing.Color.FromArgb(0xFF, Convert.ToByte(InputReportBuffer[j]), Convert.ToByte(InputReportBuffer[j]), Convert.ToByte(InputReportBuffer[j]));
                                         bmp.SetPixel(index + x, point + y, c);
                                         index += 1;
                                         if (index == SWP_SHOWWINDOW)
@@ -149,7 +149,7 @@ namespace SPdriver
                                     // 65-byte buffer, SWP_SHOWWINDOW cannot exceed 64 here.
                                     for (j = 5; j <= SWP_SHOWWINDOW; j++)
                                     {
-                                        c = System.Drawing.Color.FromArgb(0xFF, Convert.ToByte(InputReportBuffer[(int)j]), Convert.ToByte(InputReportBuffer[(int)j]), Convert.ToByte(InputReportBuffer[(int)j]));
+                                        c = System.Drawing.Color.FromArgb(0xFF, Convert.ToByte(InputReportBuffer[j]), Convert.ToByte(InputReportBuffer[j]), Convert.ToByte(InputReportBuffer[j]));
                                         bmp.SetPixel(index + x, point + y, c);
                                         index += 1;
                                         if (index == SWP_SHOWWINDOW)
@@ -164,7 +164,7 @@ namespace SPdriver
                     }
                 }
                 // Only the top-left 752 by 480 of the assembled 768 by 512 frame is kept.
-                _noPointBmp = (Bitmap)bmp.Clone(cutR, PixelFormat.DontCare);
+                _noPointBmp = bmp.Clone(cutR, PixelFormat.DontCare);
             }
             catch (Exception e)
             {
@@ -240,7 +240,7 @@ namespace SPdriver
                                     Thread.Sleep(0);
                                     for (j = 5; j <= 20; j++)
                                     {
-                                        c = System.Drawing.Color.FromArgb(0xFF, Convert.ToByte(InputReportBuffer[(int)j]), Convert.ToByte(InputReportBuffer[(int)j]), Convert.ToByte(InputReportBuffer[(int)j]));
+                                        c = System.Drawing.Color.FromArgb(0xFF, Convert.ToByte(InputReportBuffer[j]), Convert.ToByte(InputReportBuffer[j]), Convert.ToByte(InputReportBuffer[j]));
                                         bmp.SetPixel(index + x, point + y, c);
                                         index += 1;
                                         if (index == SWP_SHOWWINDOW)
@@ -254,7 +254,7 @@ namespace SPdriver
                                     Thread.Sleep(0);
                                     for (j = 5; j <= SWP_SHOWWINDOW; j++)
                                     {
-                                        c = System.Drawing.Color.FromArgb(0xFF, Convert.ToByte(InputReportBuffer[(int)j]), Convert.ToByte(InputReportBuffer[(int)j]), Convert.ToByte(InputReportBuffer[(int)j]));
+                                        c = System.Drawing.Color.FromArgb(0xFF, Convert.ToByte(InputReportBuffer[j]), Convert.ToByte(InputReportBuffer[j]), Convert.ToByte(InputReportBuffer[j]));
                                         bmp.SetPixel(index + x, point + y, c);
                                         index += 1;
                                         if (index == SWP_SHOWWINDOW)
@@ -268,7 +268,7 @@ namespace SPdriver
                         }
                     }
                 }
-                _PointBmp = (Bitmap)bmp.Clone(cutR, PixelFormat.DontCare);
+                _PointBmp = bmp.Clone(cutR, PixelFormat.DontCare);
 
             }
             catch (Exception e)
@@ -372,7 +372,7 @@ namespace SPdriver
                                 {
                                     for (j = 5; j <= 20; j++)
                                     {
-                                        c = System.Drawing.Color.FromArgb(0xFF, Convert.ToByte(InputReportBuffer[(int)j]), Convert.ToByte(InputReportBuffer[(int)j]), Convert.ToByte(InputReportBuffer[(int)j]));
+                                        c = System.Drawing.Color.FromArgb(0xFF, Convert.ToByte(InputReportBuffer[j]), Convert.ToByte(InputReportBuffer[j]), Convert.ToByte(InputReportBuffer[j]));
                                         bmp.SetPixel(index + x, point + y, c);
                                         index += 1;
                                         if (index == SWP_SHOWWINDOW)
@@ -385,7 +385,7 @@ namespace SPdriver
                                 {
                                     for (j = 5; j <= SWP_SHOWWINDOW; j++)
                                     {
-                                        c = System.Drawing.Color.FromArgb(0xFF, Convert.ToByte(InputReportBuffer[(int)j]), Convert.ToByte(InputReportBuffer[(int)j]), Convert.ToByte(InputReportBuffer[(int)j]));
+                                        c = System.Drawing.Color.FromArgb(0xFF, Convert.ToByte(InputReportBuffer[j]), Convert.ToByte(InputReportBuffer[j]), Convert.ToByte(InputReportBuffer[j]));
                                         bmp.SetPixel(index + x, point + y, c);
                                         index += 1;
                                         if (index == SWP_SHOWWINDOW)
@@ -408,7 +408,7 @@ namespace SPdriver
                 }
                 // Keeps the 752 by 480 crop. After an exception, m_OFF_Bitmap keeps its previous
                 // value, which may already have been disposed by LoadMaskImageALL.
-                m_OFF_Bitmap = (Bitmap)bmp.Clone(srcR, PixelFormat.DontCare);
+                m_OFF_Bitmap = bmp.Clone(srcR, PixelFormat.DontCare);
             }
             catch (Exception e)
             {
@@ -471,7 +471,7 @@ namespace SPdriver
                                     for (j = 5; j <= 20; j++)
                                     {
                                         
-                                        c = System.Drawing.Color.FromArgb(0xFF, Convert.ToByte(InputReportBuffer[(int)j]), Convert.ToByte(InputReportBuffer[(int)j]), Convert.ToByte(InputReportBuffer[(int)j]));
+                                        c = System.Drawing.Color.FromArgb(0xFF, Convert.ToByte(InputReportBuffer[j]), Convert.ToByte(InputReportBuffer[j]), Convert.ToByte(InputReportBuffer[j]));
                                         bmp.SetPixel(index + x, point + y, c);
                                         index += 1;
                                         if (index == SWP_SHOWWINDOW)
@@ -485,7 +485,7 @@ namespace SPdriver
                                     for (j = 5; j <= SWP_SHOWWINDOW; j++)
                                     {
                                         
-                                        c = System.Drawing.Color.FromArgb(0xFF, Convert.ToByte(InputReportBuffer[(int)j]), Convert.ToByte(InputReportBuffer[(int)j]), Convert.ToByte(InputReportBuffer[(int)j]));
+                                        c = System.Drawing.Color.FromArgb(0xFF, Convert.ToByte(InputReportBuffer[j]), Convert.ToByte(InputReportBuffer[j]), Convert.ToByte(InputReportBuffer[j]));
                                         bmp.SetPixel(index + x, point + y, c);
                                         index += 1;
                                         if (index == SWP_SHOWWINDOW)
@@ -505,7 +505,7 @@ namespace SPdriver
                     }
                 }
                 
-                m_ON_Bitmap = (Bitmap)bmp.Clone(srcR, PixelFormat.DontCare);
+                m_ON_Bitmap = bmp.Clone(srcR, PixelFormat.DontCare);
             }
             catch (Exception e)
             {
@@ -574,7 +574,7 @@ namespace SPdriver
                                     {
                                         // Tiles in the first tile column (x = 256) and the first
                                         // tile row (y = 64) are still read but never counted.
-                                        if (x != 256 && y != 1 * 512 / 8 && (int)InputReportBuffer[(int)(j)] <= 30)
+                                        if (x != 256 && y != 1 * 512 / 8 && InputReportBuffer[j] <= 30)
                                         {
                                             res2 += 1;
                                         }
@@ -589,7 +589,7 @@ namespace SPdriver
                                 {
                                     for (j = 5; j <= SWP_SHOWWINDOW; j++)
                                     {
-                                        if (x != 256 && y != 1 * 512 / 8 && (int)InputReportBuffer[(int)(j)] <= 30)
+                                        if (x != 256 && y != 1 * 512 / 8 && InputReportBuffer[j] <= 30)
                                         {
                                             res2 += 1;
                                         }
@@ -694,7 +694,7 @@ namespace SPdriver
                                     for (j = 5; j <= 20; j++)
                                     {
 
-                                        c = System.Drawing.Color.FromArgb(0xFF, Convert.ToByte(InputReportBuffer[(int)j]), Convert.ToByte(InputReportBuffer[(int)j]), Convert.ToByte(InputReportBuffer[(int)j]));
+                                        c = System.Drawing.Color.FromArgb(0xFF, Convert.ToByte(InputReportBuffer[j]), Convert.ToByte(InputReportBuffer[j]), Convert.ToByte(InputReportBuffer[j]));
                                         bmp.SetPixel(index + x, point + y, c);
                                         bmo.SetPixel(index + x, point + y, System.Drawing.Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
                                         index += 1;
@@ -709,7 +709,7 @@ namespace SPdriver
                                     Thread.Sleep(0);
                                     for (j = 5; j <= SWP_SHOWWINDOW; j++)
                                     {
-                                        c = System.Drawing.Color.FromArgb(0xFF, Convert.ToByte(InputReportBuffer[(int)j]), Convert.ToByte(InputReportBuffer[(int)j]), Convert.ToByte(InputReportBuffer[(int)j]));
+                                        c = System.Drawing.Color.FromArgb(0xFF, Convert.ToByte(InputReportBuffer[j]), Convert.ToByte(InputReportBuffer[j]), Convert.ToByte(InputReportBuffer[j]));
                                         bmp.SetPixel(index + x, point + y, c);
                                         bmo.SetPixel(index + x, point + y, System.Drawing.Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
                                         index += 1;
@@ -730,7 +730,7 @@ namespace SPdriver
                         // Each finished tile is cloned and shown at once, so the preview fills in
                         // tile by tile. The box gets a copy rather than bmp itself, which the next
                         // tiles keep writing.
-                        btemp = (Bitmap)bmp.Clone(cutR, PixelFormat.DontCare);
+                        btemp = bmp.Clone(cutR, PixelFormat.DontCare);
                         ShowImage(fullpreviewDialog.pictureBox1, btemp);
                         fullpreviewDialog.pictureBox1.Refresh();
                         #endregion
@@ -738,7 +738,7 @@ namespace SPdriver
                 }
 
                 //修正最後的fullpreviewDialog.pictureBox1.Image=bmp會使截圖時出現灰框
-                btemp = (Bitmap)bmp.Clone(cutR, PixelFormat.DontCare);
+                btemp = bmp.Clone(cutR, PixelFormat.DontCare);
                 ShowImage(fullpreviewDialog.pictureBox1, btemp);
                 fullpreviewDialog.pictureBox1.Refresh();
             }

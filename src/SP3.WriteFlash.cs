@@ -115,7 +115,7 @@ namespace SPdriver
                 // Read and write access is requested here, unlike the zero-access call in
                 // StartHID, because the blocks below go out through WriteFile and ReadFile on
                 // OpenHIDHandle.
-                ListForHidDevice(CompareDevice, DeviceType_List.Text, (uint)(Win32Api.GENERIC_READ | Win32Api.GENERIC_WRITE), (uint)(Win32Api.FILE_SHARE_READ | Win32Api.FILE_SHARE_WRITE), false, false, 1);
+                ListForHidDevice(CompareDevice, DeviceType_List.Text, Win32Api.GENERIC_READ | Win32Api.GENERIC_WRITE, Win32Api.FILE_SHARE_READ | Win32Api.FILE_SHARE_WRITE, false, false, 1);
 
                 SetFeatureData[0] = 0x00; //report id
                 SetFeatureData[1] = 0x02; //command id
@@ -138,22 +138,22 @@ namespace SPdriver
                 // The block at offset 0 always carries the srcX_else/srcY_else corners. Those
                 // arrays are refreshed only when the aspect is none of 4:3, 16:9, 16:10 or 5:4.
                 // For those four ratios the block sends whatever the arrays already held.
-                SetFeatureData[10] = (byte)(Decimal.ToInt32((Decimal)(int)srcX_else[0]) & 0x00ff); //command data
-                SetFeatureData[11] = (byte)((Decimal.ToInt32((Decimal)(int)srcX_else[0]) & 0xff00) >> 8); //command data 
-                SetFeatureData[12] = (byte)(Decimal.ToInt32((Decimal)(int)srcY_else[0]) & 0x00ff); //command data 
-                SetFeatureData[13] = (byte)((Decimal.ToInt32((Decimal)(int)srcY_else[0]) & 0xff00) >> 8); //command data  
-                SetFeatureData[14] = (byte)(Decimal.ToInt32((Decimal)(int)srcX_else[1]) & 0x00ff); //command data 
-                SetFeatureData[15] = (byte)((Decimal.ToInt32((Decimal)(int)srcX_else[1]) & 0xff00) >> 8); //command data 
-                SetFeatureData[16] = (byte)(Decimal.ToInt32((Decimal)(int)srcY_else[1]) & 0x00ff); //command data 
-                SetFeatureData[17] = (byte)((Decimal.ToInt32((Decimal)(int)srcY_else[1]) & 0xff00) >> 8); //command data  
-                SetFeatureData[18] = (byte)(Decimal.ToInt32((Decimal)(int)srcX_else[2]) & 0x00ff); //command data 
-                SetFeatureData[19] = (byte)((Decimal.ToInt32((Decimal)(int)srcX_else[2]) & 0xff00) >> 8); //command data 
-                SetFeatureData[20] = (byte)(Decimal.ToInt32((Decimal)(int)srcY_else[2]) & 0x00ff); //command data 
-                SetFeatureData[21] = (byte)((Decimal.ToInt32((Decimal)(int)srcY_else[2]) & 0xff00) >> 8); //command data  
-                SetFeatureData[22] = (byte)(Decimal.ToInt32((Decimal)(int)srcX_else[3]) & 0x00ff); //command data 
-                SetFeatureData[23] = (byte)((Decimal.ToInt32((Decimal)(int)srcX_else[3]) & 0xff00) >> 8); //command data 
-                SetFeatureData[24] = (byte)(Decimal.ToInt32((Decimal)(int)srcY_else[3]) & 0x00ff); //command data 
-                SetFeatureData[25] = (byte)((Decimal.ToInt32((Decimal)(int)srcY_else[3]) & 0xff00) >> 8); //command data  
+                SetFeatureData[10] = (byte)(Decimal.ToInt32((int)srcX_else[0]) & 0x00ff); //command data
+                SetFeatureData[11] = (byte)((Decimal.ToInt32((int)srcX_else[0]) & 0xff00) >> 8); //command data 
+                SetFeatureData[12] = (byte)(Decimal.ToInt32((int)srcY_else[0]) & 0x00ff); //command data 
+                SetFeatureData[13] = (byte)((Decimal.ToInt32((int)srcY_else[0]) & 0xff00) >> 8); //command data  
+                SetFeatureData[14] = (byte)(Decimal.ToInt32((int)srcX_else[1]) & 0x00ff); //command data 
+                SetFeatureData[15] = (byte)((Decimal.ToInt32((int)srcX_else[1]) & 0xff00) >> 8); //command data 
+                SetFeatureData[16] = (byte)(Decimal.ToInt32((int)srcY_else[1]) & 0x00ff); //command data 
+                SetFeatureData[17] = (byte)((Decimal.ToInt32((int)srcY_else[1]) & 0xff00) >> 8); //command data  
+                SetFeatureData[18] = (byte)(Decimal.ToInt32((int)srcX_else[2]) & 0x00ff); //command data 
+                SetFeatureData[19] = (byte)((Decimal.ToInt32((int)srcX_else[2]) & 0xff00) >> 8); //command data 
+                SetFeatureData[20] = (byte)(Decimal.ToInt32((int)srcY_else[2]) & 0x00ff); //command data 
+                SetFeatureData[21] = (byte)((Decimal.ToInt32((int)srcY_else[2]) & 0xff00) >> 8); //command data  
+                SetFeatureData[22] = (byte)(Decimal.ToInt32((int)srcX_else[3]) & 0x00ff); //command data 
+                SetFeatureData[23] = (byte)((Decimal.ToInt32((int)srcX_else[3]) & 0xff00) >> 8); //command data 
+                SetFeatureData[24] = (byte)(Decimal.ToInt32((int)srcY_else[3]) & 0x00ff); //command data 
+                SetFeatureData[25] = (byte)((Decimal.ToInt32((int)srcY_else[3]) & 0xff00) >> 8); //command data  
                 if (radioFront.Checked == true)
                     SetFeatureData[26] = 0x01;
                 else
@@ -179,30 +179,30 @@ namespace SPdriver
                 SetFeatureData[5] = 0x0B; //command length
                 // Reloadcounter is cut to its low byte. Bytes 7 to 9 take Version[0] to Version[2]
                 // as they are.
-                SetFeatureData[6] = (byte)(Decimal.ToInt32((Decimal)Reloadcounter) & 0x00ff); //command data
+                SetFeatureData[6] = (byte)(Decimal.ToInt32(Reloadcounter) & 0x00ff); //command data
                 SetFeatureData[7] = Version[0];  //command data
                 SetFeatureData[8] = Version[1]; //command data
                 SetFeatureData[9] = Version[2]; //command data
-                SetFeatureData[10] = (byte)(Decimal.ToInt32((Decimal)MaskP1.X) & 0x00ff); //command data
-                SetFeatureData[11] = (byte)((Decimal.ToInt32((Decimal)MaskP1.X) & 0xff00) >> 8); //command data  
-                SetFeatureData[12] = (byte)(Decimal.ToInt32((Decimal)MaskP1.Y) & 0x00ff); //command data 
-                SetFeatureData[13] = (byte)((Decimal.ToInt32((Decimal)MaskP1.Y) & 0xff00) >> 8); //command data  
-                SetFeatureData[14] = (byte)(Decimal.ToInt32((Decimal)MaskP2.X) & 0x00ff); //command data 
-                SetFeatureData[15] = (byte)((Decimal.ToInt32((Decimal)MaskP2.X) & 0xff00) >> 8); //command data  
-                SetFeatureData[16] = (byte)(Decimal.ToInt32((Decimal)MaskP2.Y) & 0x00ff); //command data 
-                SetFeatureData[17] = (byte)((Decimal.ToInt32((Decimal)MaskP2.Y) & 0xff00) >> 8); //command data   
-                SetFeatureData[18] = (byte)(Decimal.ToInt32((Decimal)MaskP3.X) & 0x00ff); //command data 
-                SetFeatureData[19] = (byte)((Decimal.ToInt32((Decimal)MaskP3.X) & 0xff00) >> 8); //command data  
-                SetFeatureData[20] = (byte)(Decimal.ToInt32((Decimal)MaskP3.Y) & 0x00ff); //command data 
-                SetFeatureData[21] = (byte)((Decimal.ToInt32((Decimal)MaskP3.Y) & 0xff00) >> 8); //command data  
-                SetFeatureData[22] = (byte)(Decimal.ToInt32((Decimal)MaskP4.X) & 0x00ff); //command data 
-                SetFeatureData[23] = (byte)((Decimal.ToInt32((Decimal)MaskP4.X) & 0xff00) >> 8); //command data  
-                SetFeatureData[24] = (byte)(Decimal.ToInt32((Decimal)MaskP4.Y) & 0x00ff); //command data 
-                SetFeatureData[25] = (byte)((Decimal.ToInt32((Decimal)MaskP4.Y) & 0xff00) >> 8); //command data  
-                SetFeatureData[26] = (byte)(Decimal.ToInt32((Decimal)ScreenWidthInflash) & 0x00ff); //command data 
-                SetFeatureData[27] = (byte)((Decimal.ToInt32((Decimal)ScreenWidthInflash) & 0xff00) >> 8); //command data  
-                SetFeatureData[28] = (byte)(Decimal.ToInt32((Decimal)ScreenHeightInflash) & 0x00ff); //command data 
-                SetFeatureData[29] = (byte)((Decimal.ToInt32((Decimal)ScreenHeightInflash) & 0xff00) >> 8); //command data  
+                SetFeatureData[10] = (byte)(Decimal.ToInt32(MaskP1.X) & 0x00ff); //command data
+                SetFeatureData[11] = (byte)((Decimal.ToInt32(MaskP1.X) & 0xff00) >> 8); //command data  
+                SetFeatureData[12] = (byte)(Decimal.ToInt32(MaskP1.Y) & 0x00ff); //command data 
+                SetFeatureData[13] = (byte)((Decimal.ToInt32(MaskP1.Y) & 0xff00) >> 8); //command data  
+                SetFeatureData[14] = (byte)(Decimal.ToInt32(MaskP2.X) & 0x00ff); //command data 
+                SetFeatureData[15] = (byte)((Decimal.ToInt32(MaskP2.X) & 0xff00) >> 8); //command data  
+                SetFeatureData[16] = (byte)(Decimal.ToInt32(MaskP2.Y) & 0x00ff); //command data 
+                SetFeatureData[17] = (byte)((Decimal.ToInt32(MaskP2.Y) & 0xff00) >> 8); //command data   
+                SetFeatureData[18] = (byte)(Decimal.ToInt32(MaskP3.X) & 0x00ff); //command data 
+                SetFeatureData[19] = (byte)((Decimal.ToInt32(MaskP3.X) & 0xff00) >> 8); //command data  
+                SetFeatureData[20] = (byte)(Decimal.ToInt32(MaskP3.Y) & 0x00ff); //command data 
+                SetFeatureData[21] = (byte)((Decimal.ToInt32(MaskP3.Y) & 0xff00) >> 8); //command data  
+                SetFeatureData[22] = (byte)(Decimal.ToInt32(MaskP4.X) & 0x00ff); //command data 
+                SetFeatureData[23] = (byte)((Decimal.ToInt32(MaskP4.X) & 0xff00) >> 8); //command data  
+                SetFeatureData[24] = (byte)(Decimal.ToInt32(MaskP4.Y) & 0x00ff); //command data 
+                SetFeatureData[25] = (byte)((Decimal.ToInt32(MaskP4.Y) & 0xff00) >> 8); //command data  
+                SetFeatureData[26] = (byte)(Decimal.ToInt32(ScreenWidthInflash) & 0x00ff); //command data 
+                SetFeatureData[27] = (byte)((Decimal.ToInt32(ScreenWidthInflash) & 0xff00) >> 8); //command data  
+                SetFeatureData[28] = (byte)(Decimal.ToInt32(ScreenHeightInflash) & 0x00ff); //command data 
+                SetFeatureData[29] = (byte)((Decimal.ToInt32(ScreenHeightInflash) & 0xff00) >> 8); //command data  
                 // flagothers goes in byte 30. It is 1 only after a save with a non-standard
                 // aspect, and this method never sets it back to 0.
                 SetFeatureData[30] = (byte)((flagothers) & 0x00ff); //command data
@@ -218,31 +218,31 @@ namespace SPdriver
                 SetFeatureData[5] = 0x0C; //command length 
                 // The 5x5 gains go row by row, second index fastest, one byte each, in bytes 6 to
                 // 30. A gain above 255 keeps only its low 8 bits.
-                SetFeatureData[6] = (byte)(Decimal.ToInt32((Decimal)RegionGain[0, 0]) & 0x00ff);
-                SetFeatureData[7] = (byte)(Decimal.ToInt32((Decimal)RegionGain[0, 1]) & 0x00ff);
-                SetFeatureData[8] = (byte)(Decimal.ToInt32((Decimal)RegionGain[0, 2]) & 0x00ff);
-                SetFeatureData[9] = (byte)(Decimal.ToInt32((Decimal)RegionGain[0, 3]) & 0x00ff);
-                SetFeatureData[10] = (byte)(Decimal.ToInt32((Decimal)RegionGain[0, 4]) & 0x00ff);
-                SetFeatureData[11] = (byte)(Decimal.ToInt32((Decimal)RegionGain[1, 0]) & 0x00ff);
-                SetFeatureData[12] = (byte)(Decimal.ToInt32((Decimal)RegionGain[1, 1]) & 0x00ff);
-                SetFeatureData[13] = (byte)(Decimal.ToInt32((Decimal)RegionGain[1, 2]) & 0x00ff);
-                SetFeatureData[14] = (byte)(Decimal.ToInt32((Decimal)RegionGain[1, 3]) & 0x00ff);
-                SetFeatureData[15] = (byte)(Decimal.ToInt32((Decimal)RegionGain[1, 4]) & 0x00ff);
-                SetFeatureData[16] = (byte)(Decimal.ToInt32((Decimal)RegionGain[2, 0]) & 0x00ff);
-                SetFeatureData[17] = (byte)(Decimal.ToInt32((Decimal)RegionGain[2, 1]) & 0x00ff);
-                SetFeatureData[18] = (byte)(Decimal.ToInt32((Decimal)RegionGain[2, 2]) & 0x00ff);
-                SetFeatureData[19] = (byte)(Decimal.ToInt32((Decimal)RegionGain[2, 3]) & 0x00ff);
-                SetFeatureData[20] = (byte)(Decimal.ToInt32((Decimal)RegionGain[2, 4]) & 0x00ff);
-                SetFeatureData[21] = (byte)(Decimal.ToInt32((Decimal)RegionGain[3, 0]) & 0x00ff);
-                SetFeatureData[22] = (byte)(Decimal.ToInt32((Decimal)RegionGain[3, 1]) & 0x00ff);
-                SetFeatureData[23] = (byte)(Decimal.ToInt32((Decimal)RegionGain[3, 2]) & 0x00ff);
-                SetFeatureData[24] = (byte)(Decimal.ToInt32((Decimal)RegionGain[3, 3]) & 0x00ff);
-                SetFeatureData[25] = (byte)(Decimal.ToInt32((Decimal)RegionGain[3, 4]) & 0x00ff);
-                SetFeatureData[26] = (byte)(Decimal.ToInt32((Decimal)RegionGain[4, 0]) & 0x00ff);
-                SetFeatureData[27] = (byte)(Decimal.ToInt32((Decimal)RegionGain[4, 1]) & 0x00ff);
-                SetFeatureData[28] = (byte)(Decimal.ToInt32((Decimal)RegionGain[4, 2]) & 0x00ff);
-                SetFeatureData[29] = (byte)(Decimal.ToInt32((Decimal)RegionGain[4, 3]) & 0x00ff);
-                SetFeatureData[30] = (byte)(Decimal.ToInt32((Decimal)RegionGain[4, 4]) & 0x00ff);
+                SetFeatureData[6] = (byte)(Decimal.ToInt32(RegionGain[0, 0]) & 0x00ff);
+                SetFeatureData[7] = (byte)(Decimal.ToInt32(RegionGain[0, 1]) & 0x00ff);
+                SetFeatureData[8] = (byte)(Decimal.ToInt32(RegionGain[0, 2]) & 0x00ff);
+                SetFeatureData[9] = (byte)(Decimal.ToInt32(RegionGain[0, 3]) & 0x00ff);
+                SetFeatureData[10] = (byte)(Decimal.ToInt32(RegionGain[0, 4]) & 0x00ff);
+                SetFeatureData[11] = (byte)(Decimal.ToInt32(RegionGain[1, 0]) & 0x00ff);
+                SetFeatureData[12] = (byte)(Decimal.ToInt32(RegionGain[1, 1]) & 0x00ff);
+                SetFeatureData[13] = (byte)(Decimal.ToInt32(RegionGain[1, 2]) & 0x00ff);
+                SetFeatureData[14] = (byte)(Decimal.ToInt32(RegionGain[1, 3]) & 0x00ff);
+                SetFeatureData[15] = (byte)(Decimal.ToInt32(RegionGain[1, 4]) & 0x00ff);
+                SetFeatureData[16] = (byte)(Decimal.ToInt32(RegionGain[2, 0]) & 0x00ff);
+                SetFeatureData[17] = (byte)(Decimal.ToInt32(RegionGain[2, 1]) & 0x00ff);
+                SetFeatureData[18] = (byte)(Decimal.ToInt32(RegionGain[2, 2]) & 0x00ff);
+                SetFeatureData[19] = (byte)(Decimal.ToInt32(RegionGain[2, 3]) & 0x00ff);
+                SetFeatureData[20] = (byte)(Decimal.ToInt32(RegionGain[2, 4]) & 0x00ff);
+                SetFeatureData[21] = (byte)(Decimal.ToInt32(RegionGain[3, 0]) & 0x00ff);
+                SetFeatureData[22] = (byte)(Decimal.ToInt32(RegionGain[3, 1]) & 0x00ff);
+                SetFeatureData[23] = (byte)(Decimal.ToInt32(RegionGain[3, 2]) & 0x00ff);
+                SetFeatureData[24] = (byte)(Decimal.ToInt32(RegionGain[3, 3]) & 0x00ff);
+                SetFeatureData[25] = (byte)(Decimal.ToInt32(RegionGain[3, 4]) & 0x00ff);
+                SetFeatureData[26] = (byte)(Decimal.ToInt32(RegionGain[4, 0]) & 0x00ff);
+                SetFeatureData[27] = (byte)(Decimal.ToInt32(RegionGain[4, 1]) & 0x00ff);
+                SetFeatureData[28] = (byte)(Decimal.ToInt32(RegionGain[4, 2]) & 0x00ff);
+                SetFeatureData[29] = (byte)(Decimal.ToInt32(RegionGain[4, 3]) & 0x00ff);
+                SetFeatureData[30] = (byte)(Decimal.ToInt32(RegionGain[4, 4]) & 0x00ff);
                 
                 Win32Api.WriteFile(OpenHIDHandle, SetFeatureData, 65, out nBytesWrite, IntPtr.Zero);
                 Win32Api.ReadFile(OpenHIDHandle, GetFeatureData, 65, out nBytesRead, ref HidOverlapped);
@@ -255,30 +255,30 @@ namespace SPdriver
                 SetFeatureData[5] = 0x0D; //command length 
                 // Six X grid positions fill bytes 6 to 17, then six Y positions fill bytes 18 to
                 // 29, each low byte first.
-                SetFeatureData[6] = (byte)(Decimal.ToInt32((Decimal)RegionGridX[0]) & 0x00ff);
-                SetFeatureData[7] = (byte)((Decimal.ToInt32((Decimal)RegionGridX[0]) & 0xff00) >> 8);
-                SetFeatureData[8] = (byte)(Decimal.ToInt32((Decimal)RegionGridX[1]) & 0x00ff);
-                SetFeatureData[9] = (byte)((Decimal.ToInt32((Decimal)RegionGridX[1]) & 0xff00) >> 8);
-                SetFeatureData[10] = (byte)(Decimal.ToInt32((Decimal)RegionGridX[2]) & 0x00ff);
-                SetFeatureData[11] = (byte)((Decimal.ToInt32((Decimal)RegionGridX[2]) & 0xff00) >> 8);
-                SetFeatureData[12] = (byte)(Decimal.ToInt32((Decimal)RegionGridX[3]) & 0x00ff);
-                SetFeatureData[13] = (byte)((Decimal.ToInt32((Decimal)RegionGridX[3]) & 0xff00) >> 8);
-                SetFeatureData[14] = (byte)(Decimal.ToInt32((Decimal)RegionGridX[4]) & 0x00ff);
-                SetFeatureData[15] = (byte)((Decimal.ToInt32((Decimal)RegionGridX[4]) & 0xff00) >> 8);
-                SetFeatureData[16] = (byte)(Decimal.ToInt32((Decimal)RegionGridX[5]) & 0x00ff);
-                SetFeatureData[17] = (byte)((Decimal.ToInt32((Decimal)RegionGridX[5]) & 0xff00) >> 8);
-                SetFeatureData[18] = (byte)(Decimal.ToInt32((Decimal)RegionGridY[0]) & 0x00ff);
-                SetFeatureData[19] = (byte)((Decimal.ToInt32((Decimal)RegionGridY[0]) & 0xff00) >> 8);
-                SetFeatureData[20] = (byte)(Decimal.ToInt32((Decimal)RegionGridY[1]) & 0x00ff);
-                SetFeatureData[21] = (byte)((Decimal.ToInt32((Decimal)RegionGridY[1]) & 0xff00) >> 8);
-                SetFeatureData[22] = (byte)(Decimal.ToInt32((Decimal)RegionGridY[2]) & 0x00ff);
-                SetFeatureData[23] = (byte)((Decimal.ToInt32((Decimal)RegionGridY[2]) & 0xff00) >> 8);
-                SetFeatureData[24] = (byte)(Decimal.ToInt32((Decimal)RegionGridY[3]) & 0x00ff);
-                SetFeatureData[25] = (byte)((Decimal.ToInt32((Decimal)RegionGridY[3]) & 0xff00) >> 8);
-                SetFeatureData[26] = (byte)(Decimal.ToInt32((Decimal)RegionGridY[4]) & 0x00ff);
-                SetFeatureData[27] = (byte)((Decimal.ToInt32((Decimal)RegionGridY[4]) & 0xff00) >> 8);
-                SetFeatureData[28] = (byte)(Decimal.ToInt32((Decimal)RegionGridY[5]) & 0x00ff);
-                SetFeatureData[29] = (byte)((Decimal.ToInt32((Decimal)RegionGridY[5]) & 0xff00) >> 8);
+                SetFeatureData[6] = (byte)(Decimal.ToInt32(RegionGridX[0]) & 0x00ff);
+                SetFeatureData[7] = (byte)((Decimal.ToInt32(RegionGridX[0]) & 0xff00) >> 8);
+                SetFeatureData[8] = (byte)(Decimal.ToInt32(RegionGridX[1]) & 0x00ff);
+                SetFeatureData[9] = (byte)((Decimal.ToInt32(RegionGridX[1]) & 0xff00) >> 8);
+                SetFeatureData[10] = (byte)(Decimal.ToInt32(RegionGridX[2]) & 0x00ff);
+                SetFeatureData[11] = (byte)((Decimal.ToInt32(RegionGridX[2]) & 0xff00) >> 8);
+                SetFeatureData[12] = (byte)(Decimal.ToInt32(RegionGridX[3]) & 0x00ff);
+                SetFeatureData[13] = (byte)((Decimal.ToInt32(RegionGridX[3]) & 0xff00) >> 8);
+                SetFeatureData[14] = (byte)(Decimal.ToInt32(RegionGridX[4]) & 0x00ff);
+                SetFeatureData[15] = (byte)((Decimal.ToInt32(RegionGridX[4]) & 0xff00) >> 8);
+                SetFeatureData[16] = (byte)(Decimal.ToInt32(RegionGridX[5]) & 0x00ff);
+                SetFeatureData[17] = (byte)((Decimal.ToInt32(RegionGridX[5]) & 0xff00) >> 8);
+                SetFeatureData[18] = (byte)(Decimal.ToInt32(RegionGridY[0]) & 0x00ff);
+                SetFeatureData[19] = (byte)((Decimal.ToInt32(RegionGridY[0]) & 0xff00) >> 8);
+                SetFeatureData[20] = (byte)(Decimal.ToInt32(RegionGridY[1]) & 0x00ff);
+                SetFeatureData[21] = (byte)((Decimal.ToInt32(RegionGridY[1]) & 0xff00) >> 8);
+                SetFeatureData[22] = (byte)(Decimal.ToInt32(RegionGridY[2]) & 0x00ff);
+                SetFeatureData[23] = (byte)((Decimal.ToInt32(RegionGridY[2]) & 0xff00) >> 8);
+                SetFeatureData[24] = (byte)(Decimal.ToInt32(RegionGridY[3]) & 0x00ff);
+                SetFeatureData[25] = (byte)((Decimal.ToInt32(RegionGridY[3]) & 0xff00) >> 8);
+                SetFeatureData[26] = (byte)(Decimal.ToInt32(RegionGridY[4]) & 0x00ff);
+                SetFeatureData[27] = (byte)((Decimal.ToInt32(RegionGridY[4]) & 0xff00) >> 8);
+                SetFeatureData[28] = (byte)(Decimal.ToInt32(RegionGridY[5]) & 0x00ff);
+                SetFeatureData[29] = (byte)((Decimal.ToInt32(RegionGridY[5]) & 0xff00) >> 8);
 
                 Win32Api.WriteFile(OpenHIDHandle, SetFeatureData, 65, out nBytesWrite, IntPtr.Zero);
                 Win32Api.ReadFile(OpenHIDHandle, GetFeatureData, 65, out nBytesRead, ref HidOverlapped);
@@ -296,22 +296,22 @@ namespace SPdriver
                 // holding the grid block's RegionGridX[0] high byte, RegionGridX[1],
                 // RegionGridY[4] and RegionGridY[5], and byte 30 still holds RegionGain[4, 4] from
                 // the gain block.
-                SetFeatureData[10] = (byte)(Decimal.ToInt32((Decimal)(int)srcX_43[0]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[11] = (byte)((Decimal.ToInt32((Decimal)(int)srcX_43[0]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[12] = (byte)(Decimal.ToInt32((Decimal)(int)srcY_43[0]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[13] = (byte)((Decimal.ToInt32((Decimal)(int)srcY_43[0]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[14] = (byte)(Decimal.ToInt32((Decimal)(int)srcX_43[1]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[15] = (byte)((Decimal.ToInt32((Decimal)(int)srcX_43[1]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[16] = (byte)(Decimal.ToInt32((Decimal)(int)srcY_43[1]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[17] = (byte)((Decimal.ToInt32((Decimal)(int)srcY_43[1]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[18] = (byte)(Decimal.ToInt32((Decimal)(int)srcX_43[2]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[19] = (byte)((Decimal.ToInt32((Decimal)(int)srcX_43[2]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[20] = (byte)(Decimal.ToInt32((Decimal)(int)srcY_43[2]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[21] = (byte)((Decimal.ToInt32((Decimal)(int)srcY_43[2]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[22] = (byte)(Decimal.ToInt32((Decimal)(int)srcX_43[3]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[23] = (byte)((Decimal.ToInt32((Decimal)(int)srcX_43[3]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[24] = (byte)(Decimal.ToInt32((Decimal)(int)srcY_43[3]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[25] = (byte)((Decimal.ToInt32((Decimal)(int)srcY_43[3]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[10] = (byte)(Decimal.ToInt32((int)srcX_43[0]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[11] = (byte)((Decimal.ToInt32((int)srcX_43[0]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[12] = (byte)(Decimal.ToInt32((int)srcY_43[0]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[13] = (byte)((Decimal.ToInt32((int)srcY_43[0]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[14] = (byte)(Decimal.ToInt32((int)srcX_43[1]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[15] = (byte)((Decimal.ToInt32((int)srcX_43[1]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[16] = (byte)(Decimal.ToInt32((int)srcY_43[1]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[17] = (byte)((Decimal.ToInt32((int)srcY_43[1]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[18] = (byte)(Decimal.ToInt32((int)srcX_43[2]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[19] = (byte)((Decimal.ToInt32((int)srcX_43[2]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[20] = (byte)(Decimal.ToInt32((int)srcY_43[2]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[21] = (byte)((Decimal.ToInt32((int)srcY_43[2]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[22] = (byte)(Decimal.ToInt32((int)srcX_43[3]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[23] = (byte)((Decimal.ToInt32((int)srcX_43[3]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[24] = (byte)(Decimal.ToInt32((int)srcY_43[3]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[25] = (byte)((Decimal.ToInt32((int)srcY_43[3]) & 0xff00) >> 8); //position and aspect ratio
 
                 Win32Api.WriteFile(OpenHIDHandle, SetFeatureData, 65, out nBytesWrite, IntPtr.Zero);
                 Win32Api.ReadFile(OpenHIDHandle, GetFeatureData, 65, out nBytesRead, ref HidOverlapped);
@@ -323,22 +323,22 @@ namespace SPdriver
                 SetFeatureData[4] = 0x00; //command offset 
                 SetFeatureData[5] = 0x0f; //command length 
                 SetFeatureData[6] = (byte)(flag1610 & 0x00ff); //flag
-                SetFeatureData[10] = (byte)(Decimal.ToInt32((Decimal)(int)srcX_1610[0]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[11] = (byte)((Decimal.ToInt32((Decimal)(int)srcX_1610[0]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[12] = (byte)(Decimal.ToInt32((Decimal)(int)srcY_1610[0]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[13] = (byte)((Decimal.ToInt32((Decimal)(int)srcY_1610[0]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[14] = (byte)(Decimal.ToInt32((Decimal)(int)srcX_1610[1]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[15] = (byte)((Decimal.ToInt32((Decimal)(int)srcX_1610[1]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[16] = (byte)(Decimal.ToInt32((Decimal)(int)srcY_1610[1]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[17] = (byte)((Decimal.ToInt32((Decimal)(int)srcY_1610[1]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[18] = (byte)(Decimal.ToInt32((Decimal)(int)srcX_1610[2]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[19] = (byte)((Decimal.ToInt32((Decimal)(int)srcX_1610[2]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[20] = (byte)(Decimal.ToInt32((Decimal)(int)srcY_1610[2]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[21] = (byte)((Decimal.ToInt32((Decimal)(int)srcY_1610[2]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[22] = (byte)(Decimal.ToInt32((Decimal)(int)srcX_1610[3]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[23] = (byte)((Decimal.ToInt32((Decimal)(int)srcX_1610[3]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[24] = (byte)(Decimal.ToInt32((Decimal)(int)srcY_1610[3]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[25] = (byte)((Decimal.ToInt32((Decimal)(int)srcY_1610[3]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[10] = (byte)(Decimal.ToInt32((int)srcX_1610[0]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[11] = (byte)((Decimal.ToInt32((int)srcX_1610[0]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[12] = (byte)(Decimal.ToInt32((int)srcY_1610[0]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[13] = (byte)((Decimal.ToInt32((int)srcY_1610[0]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[14] = (byte)(Decimal.ToInt32((int)srcX_1610[1]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[15] = (byte)((Decimal.ToInt32((int)srcX_1610[1]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[16] = (byte)(Decimal.ToInt32((int)srcY_1610[1]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[17] = (byte)((Decimal.ToInt32((int)srcY_1610[1]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[18] = (byte)(Decimal.ToInt32((int)srcX_1610[2]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[19] = (byte)((Decimal.ToInt32((int)srcX_1610[2]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[20] = (byte)(Decimal.ToInt32((int)srcY_1610[2]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[21] = (byte)((Decimal.ToInt32((int)srcY_1610[2]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[22] = (byte)(Decimal.ToInt32((int)srcX_1610[3]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[23] = (byte)((Decimal.ToInt32((int)srcX_1610[3]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[24] = (byte)(Decimal.ToInt32((int)srcY_1610[3]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[25] = (byte)((Decimal.ToInt32((int)srcY_1610[3]) & 0xff00) >> 8); //position and aspect ratio
 
                 Win32Api.WriteFile(OpenHIDHandle, SetFeatureData, 65, out nBytesWrite, IntPtr.Zero);
                 Win32Api.ReadFile(OpenHIDHandle, GetFeatureData, 65, out nBytesRead, ref HidOverlapped);
@@ -350,22 +350,22 @@ namespace SPdriver
                 SetFeatureData[4] = 0x00; //command offset 
                 SetFeatureData[5] = 0x10; //command length 
                 SetFeatureData[6] = (byte)(flag1609 & 0x00ff); //flag
-                SetFeatureData[10] = (byte)(Decimal.ToInt32((Decimal)(int)srcX_1609[0]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[11] = (byte)((Decimal.ToInt32((Decimal)(int)srcX_1609[0]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[12] = (byte)(Decimal.ToInt32((Decimal)(int)srcY_1609[0]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[13] = (byte)((Decimal.ToInt32((Decimal)(int)srcY_1609[0]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[14] = (byte)(Decimal.ToInt32((Decimal)(int)srcX_1609[1]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[15] = (byte)((Decimal.ToInt32((Decimal)(int)srcX_1609[1]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[16] = (byte)(Decimal.ToInt32((Decimal)(int)srcY_1609[1]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[17] = (byte)((Decimal.ToInt32((Decimal)(int)srcY_1609[1]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[18] = (byte)(Decimal.ToInt32((Decimal)(int)srcX_1609[2]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[19] = (byte)((Decimal.ToInt32((Decimal)(int)srcX_1609[2]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[20] = (byte)(Decimal.ToInt32((Decimal)(int)srcY_1609[2]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[21] = (byte)((Decimal.ToInt32((Decimal)(int)srcY_1609[2]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[22] = (byte)(Decimal.ToInt32((Decimal)(int)srcX_1609[3]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[23] = (byte)((Decimal.ToInt32((Decimal)(int)srcX_1609[3]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[24] = (byte)(Decimal.ToInt32((Decimal)(int)srcY_1609[3]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[25] = (byte)((Decimal.ToInt32((Decimal)(int)srcY_1609[3]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[10] = (byte)(Decimal.ToInt32((int)srcX_1609[0]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[11] = (byte)((Decimal.ToInt32((int)srcX_1609[0]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[12] = (byte)(Decimal.ToInt32((int)srcY_1609[0]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[13] = (byte)((Decimal.ToInt32((int)srcY_1609[0]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[14] = (byte)(Decimal.ToInt32((int)srcX_1609[1]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[15] = (byte)((Decimal.ToInt32((int)srcX_1609[1]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[16] = (byte)(Decimal.ToInt32((int)srcY_1609[1]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[17] = (byte)((Decimal.ToInt32((int)srcY_1609[1]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[18] = (byte)(Decimal.ToInt32((int)srcX_1609[2]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[19] = (byte)((Decimal.ToInt32((int)srcX_1609[2]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[20] = (byte)(Decimal.ToInt32((int)srcY_1609[2]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[21] = (byte)((Decimal.ToInt32((int)srcY_1609[2]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[22] = (byte)(Decimal.ToInt32((int)srcX_1609[3]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[23] = (byte)((Decimal.ToInt32((int)srcX_1609[3]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[24] = (byte)(Decimal.ToInt32((int)srcY_1609[3]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[25] = (byte)((Decimal.ToInt32((int)srcY_1609[3]) & 0xff00) >> 8); //position and aspect ratio
 
                 Win32Api.WriteFile(OpenHIDHandle, SetFeatureData, 65, out nBytesWrite, IntPtr.Zero);
                 Win32Api.ReadFile(OpenHIDHandle, GetFeatureData, 65, out nBytesRead, ref HidOverlapped);
@@ -377,22 +377,22 @@ namespace SPdriver
                 SetFeatureData[4] = 0x00; //command offset 
                 SetFeatureData[5] = 0x11; //command length 
                 SetFeatureData[6] = (byte)(flag54 & 0x00ff); //flag
-                SetFeatureData[10] = (byte)(Decimal.ToInt32((Decimal)(int)srcX_54[0]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[11] = (byte)((Decimal.ToInt32((Decimal)(int)srcX_54[0]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[12] = (byte)(Decimal.ToInt32((Decimal)(int)srcY_54[0]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[13] = (byte)((Decimal.ToInt32((Decimal)(int)srcY_54[0]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[14] = (byte)(Decimal.ToInt32((Decimal)(int)srcX_54[1]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[15] = (byte)((Decimal.ToInt32((Decimal)(int)srcX_54[1]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[16] = (byte)(Decimal.ToInt32((Decimal)(int)srcY_54[1]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[17] = (byte)((Decimal.ToInt32((Decimal)(int)srcY_54[1]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[18] = (byte)(Decimal.ToInt32((Decimal)(int)srcX_54[2]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[19] = (byte)((Decimal.ToInt32((Decimal)(int)srcX_54[2]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[20] = (byte)(Decimal.ToInt32((Decimal)(int)srcY_54[2]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[21] = (byte)((Decimal.ToInt32((Decimal)(int)srcY_54[2]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[22] = (byte)(Decimal.ToInt32((Decimal)(int)srcX_54[3]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[23] = (byte)((Decimal.ToInt32((Decimal)(int)srcX_54[3]) & 0xff00) >> 8); //position and aspect ratio
-                SetFeatureData[24] = (byte)(Decimal.ToInt32((Decimal)(int)srcY_54[3]) & 0x00ff); //position and aspect ratio
-                SetFeatureData[25] = (byte)((Decimal.ToInt32((Decimal)(int)srcY_54[3]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[10] = (byte)(Decimal.ToInt32((int)srcX_54[0]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[11] = (byte)((Decimal.ToInt32((int)srcX_54[0]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[12] = (byte)(Decimal.ToInt32((int)srcY_54[0]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[13] = (byte)((Decimal.ToInt32((int)srcY_54[0]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[14] = (byte)(Decimal.ToInt32((int)srcX_54[1]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[15] = (byte)((Decimal.ToInt32((int)srcX_54[1]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[16] = (byte)(Decimal.ToInt32((int)srcY_54[1]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[17] = (byte)((Decimal.ToInt32((int)srcY_54[1]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[18] = (byte)(Decimal.ToInt32((int)srcX_54[2]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[19] = (byte)((Decimal.ToInt32((int)srcX_54[2]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[20] = (byte)(Decimal.ToInt32((int)srcY_54[2]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[21] = (byte)((Decimal.ToInt32((int)srcY_54[2]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[22] = (byte)(Decimal.ToInt32((int)srcX_54[3]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[23] = (byte)((Decimal.ToInt32((int)srcX_54[3]) & 0xff00) >> 8); //position and aspect ratio
+                SetFeatureData[24] = (byte)(Decimal.ToInt32((int)srcY_54[3]) & 0x00ff); //position and aspect ratio
+                SetFeatureData[25] = (byte)((Decimal.ToInt32((int)srcY_54[3]) & 0xff00) >> 8); //position and aspect ratio
 
                 Win32Api.WriteFile(OpenHIDHandle, SetFeatureData, 65, out nBytesWrite, IntPtr.Zero);
                 Win32Api.ReadFile(OpenHIDHandle, GetFeatureData, 65, out nBytesRead, ref HidOverlapped);
@@ -436,7 +436,7 @@ namespace SPdriver
         /// </summary>
         private void StartHID()
         {
-            ListForHidDevice(CompareDevice, string.Empty, 0, (uint)(Win32Api.FILE_SHARE_READ | Win32Api.FILE_SHARE_WRITE), false, false, 0);
+            ListForHidDevice(CompareDevice, string.Empty, 0, Win32Api.FILE_SHARE_READ | Win32Api.FILE_SHARE_WRITE, false, false, 0);
             if (VID_List.Items.Count > 0)
             {
                 if (!readFlag)
