@@ -23,89 +23,87 @@ namespace SPdriver
 		/// </summary>
 		private void adjustCulture()
 		{
-			string @value = "SPdriver.Res.LangStr." + CultureInfo.CurrentCulture.Name;
-			string text = CultureInfo.CurrentCulture.Name.Substring(0, 2);
-			string str = text;
+			string baseName = "SPdriver.Res.LangStr." + CultureInfo.CurrentCulture.Name;
 
-			switch (str)
+			switch (CultureInfo.CurrentCulture.Name.Substring(0, 2))
 			{
 				case "zh":
 					// Only zh-CN keeps its own resource. Every other Chinese culture, such as
 					// zh-HK or zh-SG, falls back to zh-TW.
 					if (CultureInfo.CurrentCulture.Name == "zh-CN")
 					{
-						@value = "SPdriver.Res.LangStr." + CultureInfo.CurrentCulture.Name;
+						baseName = "SPdriver.Res.LangStr." + CultureInfo.CurrentCulture.Name;
 					}
 					else
 					{
-						@value = "SPdriver.Res.LangStr.zh-TW";
+						baseName = "SPdriver.Res.LangStr.zh-TW";
 					}
 					break;
 				case "en":
-					@value = "SPdriver.Res.LangStr.en";
+					baseName = "SPdriver.Res.LangStr.en";
 					break;
 				case "ja":
-					@value = "SPdriver.Res.LangStr.ja";
+					baseName = "SPdriver.Res.LangStr.ja";
 					break;
 				case "fr":
-					@value = "SPdriver.Res.LangStr.fr";
+					baseName = "SPdriver.Res.LangStr.fr";
 					break;
 				case "de":
-					@value = "SPdriver.Res.LangStr.de";
+					baseName = "SPdriver.Res.LangStr.de";
 					break;
 				case "es":
-					@value = "SPdriver.Res.LangStr.es";
+					baseName = "SPdriver.Res.LangStr.es";
 					break;
 				case "it":
-					@value = "SPdriver.Res.LangStr.it";
+					baseName = "SPdriver.Res.LangStr.it";
 					break;
 				case "ar":
-					@value = "SPdriver.Res.LangStr.ar";
+					baseName = "SPdriver.Res.LangStr.ar";
 					// This method sets RTLactive only for Arabic and never clears it.
 					RTLactive = true;
 					break;
 				case "ko":
-					@value = "SPdriver.Res.LangStr.ko";
+					baseName = "SPdriver.Res.LangStr.ko";
 					break;
 				case "pt":
-					@value = "SPdriver.Res.LangStr.pt";
+					baseName = "SPdriver.Res.LangStr.pt";
 					break;
 				case "ru":
-					@value = "SPdriver.Res.LangStr.ru";
+					baseName = "SPdriver.Res.LangStr.ru";
 					break;
 				case "th":
-					@value = "SPdriver.Res.LangStr.th";
+					baseName = "SPdriver.Res.LangStr.th";
 					break;
 				case "nl":
-					@value = "SPdriver.Res.LangStr.nl";
+					baseName = "SPdriver.Res.LangStr.nl";
 					break;
 				case "sv":
-					@value = "SPdriver.Res.LangStr.sv";
+					baseName = "SPdriver.Res.LangStr.sv";
 					break;
 				case "pl":
-					@value = "SPdriver.Res.LangStr.pl";
+					baseName = "SPdriver.Res.LangStr.pl";
 					break;
 				case "tr":
-					@value = "SPdriver.Res.LangStr.tr";
+					baseName = "SPdriver.Res.LangStr.tr";
 					break;
 				// Both Norwegian codes share the single resource named "no".
 				case "nn":
 				case "nb":
-					@value = "SPdriver.Res.LangStr.no";
+					baseName = "SPdriver.Res.LangStr.no";
 					break;
 				case "da":
-					@value = "SPdriver.Res.LangStr.da";
+					baseName = "SPdriver.Res.LangStr.da";
 					break;
 				default:
-					@value = "SPdriver.Res.LangStr.en";
+					baseName = "SPdriver.Res.LangStr.en";
 					break;
 			}
 
 			// The culture is kept next to the chosen resource name, and the fallback passes it to
 			// the Msg_terminate lookup.
 			culture = CultureInfo.CurrentCulture;
-			AllLanguageSetting = @value;
-			ResourceManager resourceManager = new ResourceManager(@value, (typeof(SP3)).Assembly);
+			AllLanguageSetting = baseName;
+			ResourceManager resourceManager = new ResourceManager(baseName, typeof(SP3).Assembly);
 
 			// GetString returns null for a missing key, and calling .ToString() on it throws,
 			// which drops into the English fallback. Keys read without .ToString() just leave a

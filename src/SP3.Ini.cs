@@ -68,38 +68,14 @@ namespace SPdriver
 					PreMaskP3.Y = Convert.ToInt32(tINI.getKeyValue("defaults", "PMY3"));
 					PreMaskP4.X = Convert.ToInt32(tINI.getKeyValue("defaults", "PMX4"));
 					PreMaskP4.Y = Convert.ToInt32(tINI.getKeyValue("defaults", "PMY4"));
-					TextBox textBox = textBoxP1X;
-					Point maskP = MaskP1;
-					int x = maskP.X;
-					textBox.Text = x.ToString();
-					TextBox textBox2 = textBoxP1Y;
-					Point maskP2 = MaskP1;
-					int y = maskP2.Y;
-					textBox2.Text = y.ToString();
-					TextBox textBox3 = textBoxP2X;
-					Point maskP3 = MaskP2;
-					int x2 = maskP3.X;
-					textBox3.Text = x2.ToString();
-					TextBox textBox4 = textBoxP2Y;
-					Point maskP4 = MaskP2;
-					int y2 = maskP4.Y;
-					textBox4.Text = y2.ToString();
-					TextBox textBox5 = textBoxP3X;
-					Point maskP5 = MaskP3;
-					int x3 = maskP5.X;
-					textBox5.Text = x3.ToString();
-					TextBox textBox6 = textBoxP3Y;
-					Point maskP6 = MaskP3;
-					int y3 = maskP6.Y;
-					textBox6.Text = y3.ToString();
-					TextBox textBox7 = textBoxP4X;
-					Point maskP7 = MaskP4;
-					int x4 = maskP7.X;
-					textBox7.Text = x4.ToString();
-					TextBox textBox8 = textBoxP4Y;
-					Point maskP8 = MaskP4;
-					int y4 = maskP8.Y;
-					textBox8.Text = y4.ToString();
+					textBoxP1X.Text = MaskP1.X.ToString();
+					textBoxP1Y.Text = MaskP1.Y.ToString();
+					textBoxP2X.Text = MaskP2.X.ToString();
+					textBoxP2Y.Text = MaskP2.Y.ToString();
+					textBoxP3X.Text = MaskP3.X.ToString();
+					textBoxP3Y.Text = MaskP3.Y.ToString();
+					textBoxP4X.Text = MaskP4.X.ToString();
+					textBoxP4Y.Text = MaskP4.Y.ToString();
 					numeric_AGain.Value = Convert.ToInt32(tINI.getKeyValue("defaults", "AGain"));
 					SP3.Global.RegionGridX[0] = Convert.ToInt32(tINI.getKeyValue("defaults", "DRX0"));
 					SP3.Global.RegionGridX[1] = Convert.ToInt32(tINI.getKeyValue("defaults", "DRX1"));
@@ -236,8 +212,7 @@ namespace SPdriver
 			{
 				using (TINI tINI = new TINI(Path.Combine(Application.StartupPath, "config.ini")))
 				{
-					int num = Convert.ToInt32(tINI.getKeyValue("defaults", "ReStart"));
-					return num;
+					return Convert.ToInt32(tINI.getKeyValue("defaults", "ReStart"));
 				}
 			}
 			return 0;
@@ -333,10 +308,9 @@ namespace SPdriver
 		{
 			// Example: calibrationMargin 0.1 leaves 0.8 * 2593 by 0.8 * 1953, about 3,241,000. A
 			// margin of 0.5 makes this zero and the result infinite or NaN.
-			float num = (1f - 2f * calibrationMargin) * 2593f * (1f - 2f * calibrationMargin) * 1953f;
-			float num2 = 0.5f * Math.Abs((srcX[1] - srcX[2]) * (srcY[0] - srcY[3]) - (srcX[0] - srcX[3]) * (srcY[1] - srcY[2]));
-			float result = num2 / num * 100f;
-			return result;
+			float insetArea = (1f - 2f * calibrationMargin) * 2593f * (1f - 2f * calibrationMargin) * 1953f;
+			float calibratedArea = 0.5f * Math.Abs((srcX[1] - srcX[2]) * (srcY[0] - srcY[3]) - (srcX[0] - srcX[3]) * (srcY[1] - srcY[2]));
+			return calibratedArea / insetArea * 100f;
 		}
 
 		private void CalibrationForm_KeyDown(object sender, KeyEventArgs e)
@@ -449,8 +423,7 @@ namespace SPdriver
 		{
 			if (font != null)
 			{
-				float size = font.Size;
-				if (size != fontSize)
+				if (font.Size != fontSize)
 				{
 					font = new Font(font.Name, fontSize, FontStyle.Bold, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
 				}
@@ -590,24 +563,18 @@ namespace SPdriver
 		/// </summary>
 		public void TestDistortionCorrection(int Swidth, int Sheight, int offsetx, int offsety, float disX, float disY, int N, ref float PreoriX, ref float PreoriY)
 		{
-			int num = Swidth;
-			int num2 = Sheight;
-			float num3 = offsetx;
-			float num4 = offsety;
-			float num5 = 0.5f * num;
-			float num6 = 0.5f * num2;
-			double num7 = (float)(1.0 - N * 0.01);
-			double num8 = (float)(N * 0.01 / Math.Pow(num5, 2.0));
-			float num9 = num3 + num5;
-			float num10 = num4 + num6;
-			int num11 = (int)(disX - num9);
-			int num12 = (int)(disY - num10);
-			double num13 = Math.Pow(num11, 2.0) + Math.Pow(num12, 2.0);
-			double num14 = num7 + num8 * num13;
-			double num15 = num9 + num11 * num14;
-			double num16 = num10 + num12 * num14;
-			PreoriX = (float)num15;
-			PreoriY = (float)num16;
+			float halfWidth = 0.5f * Swidth;
+			float halfHeight = 0.5f * Sheight;
+			double k1 = (float)(1.0 - N * 0.01);
+			double k2 = (float)(N * 0.01 / Math.Pow(halfWidth, 2.0));
+			float centerX = offsetx + halfWidth;
+			float centerY = offsety + halfHeight;
+			int dx = (int)(disX - centerX);
+			int dy = (int)(disY - centerY);
+			double radiusSquared = Math.Pow(dx, 2.0) + Math.Pow(dy, 2.0);
+			double factor = k1 + k2 * radiusSquared;
+			PreoriX = (float)(centerX + dx * factor);
+			PreoriY = (float)(centerY + dy * factor);
 		}
 
 		/// <summary>
@@ -619,30 +586,24 @@ namespace SPdriver
 		/// </summary>
 		public void DistortionCorrection(int Swidth, int Sheight, int offsetx, int offsety, float disX, float disY, int N, ref float PreoriX, ref float PreoriY)
 		{
-			int num = Swidth;
-			int num2 = Sheight;
-			float num3 = offsetx;
-			float num4 = offsety;
-			float num5 = 0.5f * num;
-			float num6 = 0.5f * num2;
-			double num7 = (float)(1.0 - N * 0.01);
+			float halfWidth = 0.5f * Swidth;
+			float halfHeight = 0.5f * Sheight;
+			double k1 = (float)(1.0 - N * 0.01);
 			// The radius is normalised by half the width only, so the fixed circle has radius
 			// Swidth/2 even when Sheight differs.
-			double num8 = (float)(N * 0.01 / Math.Pow(num5, 2.0));
-			float num9 = num3 + num5;
-			float num10 = num4 + num6;
+			double k2 = (float)(N * 0.01 / Math.Pow(halfWidth, 2.0));
+			float centerX = offsetx + halfWidth;
+			float centerY = offsety + halfHeight;
 			// Offsets are truncated to whole pixels before scaling, so the fractional part of disX
 			// and disY is lost. Example: Swidth 1000, offsetx 0, N 10, disX 750.6 and disY on the
 			// centre line gives dx 250 and a factor of 0.9 + 0.1 * 62500 / 250000 = 0.925, so
 			// PreoriX = 500 + 231.25 = 731.25.
-			int num11 = (int)(disX - num9);
-			int num12 = (int)(disY - num10);
-			double num13 = Math.Pow(num11, 2.0) + Math.Pow(num12, 2.0);
-			double num14 = num7 + num8 * num13;
-			double num15 = num9 + num11 * num14;
-			double num16 = num10 + num12 * num14;
-			PreoriX = (float)num15;
-			PreoriY = (float)num16;
+			int dx = (int)(disX - centerX);
+			int dy = (int)(disY - centerY);
+			double radiusSquared = Math.Pow(dx, 2.0) + Math.Pow(dy, 2.0);
+			double factor = k1 + k2 * radiusSquared;
+			PreoriX = (float)(centerX + dx * factor);
+			PreoriY = (float)(centerY + dy * factor);
 		}
 	}
 }
