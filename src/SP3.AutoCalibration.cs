@@ -216,7 +216,7 @@ namespace SPdriver
             // removed before the OFF capture, so the two images differ by the points.
             IRopen();
             if (snapcheckBox.Checked)
-                DoStuff(true);
+                SaveScreenSnap(true);
             // The HID handle is reopened before each capture.
             ListForHidDevice(CompareDevice, DeviceType_List.Text, 0xC0000000, 3, false, false, 1);
             LoadFullShrunkImageON();
@@ -233,7 +233,7 @@ namespace SPdriver
             // change to non-point mode
 
             if (snapcheckBox.Checked)
-                DoStuff(false);
+                SaveScreenSnap(false);
             ListForHidDevice(CompareDevice, DeviceType_List.Text, 0xC0000000, 3, false, false, 1);
             LoadFullShrunkImageOFF();
             IRClose();

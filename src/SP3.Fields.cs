@@ -190,10 +190,10 @@ namespace SPdriver
         private Point startPoint;
         private Point endPoint;
         private Point endXPoint;
-        private Point flagPoint;
-        private Point[] flagArr;
+        private Point swapPoint;
+        private Point[] rowPoints;
         private int count;
-        private int num;
+        private int gridSide;
         private int sizeProportion;
         private int maxAnalysisValue;
         private int keyValue;

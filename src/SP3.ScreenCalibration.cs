@@ -681,7 +681,7 @@ namespace SPdriver
                     // One reply is taken as 80 accepted reports of 60 samples, which is 4800
                     // samples and exactly one 80x60 tile. The loop ends once 80 reports starting
                     // with 0x04 have arrived, or at a failed read, which ends the preload.
-                    for(int flag = 0;flag < 20*4; )
+                    for(int reportCount = 0;reportCount < 20*4; )
                     {
                         if (!Win32Api.ReadFile(OpenHIDHandle , inbuf , 64 , out ReceivedCount, ref overLappedNull ))
                         {
@@ -692,7 +692,7 @@ namespace SPdriver
                         // the total.
                         if(inbuf[0] == 0x04)
                         {
-                            ++ flag;
+                            ++ reportCount;
                             for(int groupindex = 1; groupindex <= 60; ++ groupindex)
                             {
                                 // Each sample byte becomes an opaque grey pixel with equal red,
@@ -780,8 +780,8 @@ namespace SPdriver
                     
                     // 320 accepted reports of 60 samples each are read per request. That is 19200
                     // samples, and at 80 samples per row pixelY reaches 240. A failed read does
-                    // not advance flag, so ReadFile is called again.
-                    for(int flag = 0;flag < 4 * 80; )
+                    // not advance reportCount, so ReadFile is called again.
+                    for(int reportCount = 0;reportCount < 4 * 80; )
                     {
                         if(Win32Api.ReadFile(OpenHIDHandle , inbuf , 64 , out ReceivedCount, ref overLappedNull))
                         {
@@ -793,7 +793,7 @@ namespace SPdriver
                             {
                                 if(inbuf[0] == 0x04)
                                 {
-                                    ++ flag;
+                                    ++ reportCount;
                                     
                                     for(int groupindex = 1; groupindex <= 60; ++ groupindex)
                                     {
@@ -810,7 +810,7 @@ namespace SPdriver
                             {
                                 if(inbuf[0] == 0x04)
                                 {
-                                    ++ flag;
+                                    ++ reportCount;
                                     
                                     for(int groupindex = 1; groupindex <= 60; ++ groupindex)
                                     {
@@ -910,7 +910,7 @@ namespace SPdriver
                     int pixelY = 0;
                     int reportID = 0;
                     
-                    for(int flag = 0;flag < 4 * 80; )
+                    for(int reportCount = 0;reportCount < 4 * 80; )
                     {
                         if(Win32Api.ReadFile(OpenHIDHandle , inbuf , 64 , out ReceivedCount, ref overLappedNull ))
                         {
@@ -918,7 +918,7 @@ namespace SPdriver
                             {
                                 if(inbuf[0] == 0x04)
                                 {
-                                    ++ flag;
+                                    ++ reportCount;
                                     
                                     for(int groupindex = 1; groupindex <= 60; ++ groupindex)
                                     {
@@ -935,7 +935,7 @@ namespace SPdriver
                             {
                                 if(inbuf[0] == 0x04)
                                 {
-                                    ++ flag;
+                                    ++ reportCount;
                                     
                                     for(int groupindex = 1; groupindex <= 60; ++ groupindex)
                                     {

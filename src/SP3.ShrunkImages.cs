@@ -574,8 +574,7 @@ namespace SPdriver
             // MaskCeiling is set, otherwise the top. In manual mode the pens are 10/5/10 wide,
             // white or red by radio button, and DarkType decides when neither is checked.
             // Otherwise thin red pens of 2/1/8 are used.
-            Rectangle bounds = Screen.PrimaryScreen.Bounds;
-            int w_width = bounds.Width;
+            int w_width = Screen.PrimaryScreen.Bounds.Width;
             int h_height = Screen.PrimaryScreen.Bounds.Height;
             Graphics g = e.Graphics;
             Pen p_1, p_2, p_3;
@@ -704,11 +703,11 @@ namespace SPdriver
         {
             count = 0;
 
-            // num is the side of a square grid, so 4 points give 2 rows of 2. A count that isn't a
-            // perfect square is truncated, and points past num × num are sorted by Y only.
-            num = (int)Math.Sqrt(centerPoint.Count);
-            flagArr = new Point[num];
-            // Bubble sort by Y first, then each run of num points by X. Four corners therefore end
+            // gridSide is the side of a square grid, so 4 points give 2 rows of 2. A count that isn't a
+            // perfect square is truncated, and points past gridSide × gridSide are sorted by Y only.
+            gridSide = (int)Math.Sqrt(centerPoint.Count);
+            rowPoints = new Point[gridSide];
+            // Bubble sort by Y first, then each run of gridSide points by X. Four corners therefore end
             // up top-left, top-right, bottom-left, bottom-right in image coordinates, where
             // smaller Y is higher. The k branches below depend on this order.
             for (int i = 1; i <= centerPoint.Count - 1; i++)
@@ -720,34 +719,34 @@ namespace SPdriver
                     //重新按Y从小到大排序
                     if (p.Y < centerPoint[j - 1].Y)
                     {
-                        flagPoint = centerPoint[j];
+                        swapPoint = centerPoint[j];
                         centerPoint[j] = centerPoint[j - 1];
-                        centerPoint[j - 1] = flagPoint;
+                        centerPoint[j - 1] = swapPoint;
                     }
                 }
             }
 
-            while (count < num)
+            while (count < gridSide)
             {
-                for (int k = 0; k < flagArr.Length; k++)
+                for (int k = 0; k < rowPoints.Length; k++)
                 {
-                    flagArr[k] = centerPoint[num * count + k];
+                    rowPoints[k] = centerPoint[gridSide * count + k];
                 }
-                for (int i = 1; i <= flagArr.Length - 1; i++)
+                for (int i = 1; i <= rowPoints.Length - 1; i++)
                 {
-                    for (int j = 1; j <= flagArr.Length - i; j++)
+                    for (int j = 1; j <= rowPoints.Length - i; j++)
                     {
-                        if (flagArr[j].X < flagArr[j - 1].X)
+                        if (rowPoints[j].X < rowPoints[j - 1].X)
                         {
-                            flagPoint = flagArr[j];
-                            flagArr[j] = flagArr[j - 1];
-                            flagArr[j - 1] = flagPoint;
+                            swapPoint = rowPoints[j];
+                            rowPoints[j] = rowPoints[j - 1];
+                            rowPoints[j - 1] = swapPoint;
                         }
                     }
                 }
-                for (int k = 0; k < num; k++)
+                for (int k = 0; k < gridSide; k++)
                 {
-                    centerPoint[num * count + k] = flagArr[k];
+                    centerPoint[gridSide * count + k] = rowPoints[k];
                 }
                 count++;
             }

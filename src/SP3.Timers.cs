@@ -145,7 +145,7 @@ namespace SPdriver
         /// writes ScreenSnap1.PNG and false writes ScreenSnap2.PNG in the startup folder,
         /// overwriting any earlier file.
         /// </summary>
-        public void DoStuff(Boolean OnOff)
+        public void SaveScreenSnap(Boolean OnOff)
         {
             System.ComponentModel.BackgroundWorker worker = new BackgroundWorker();
 
@@ -235,7 +235,7 @@ namespace SPdriver
             // the box.
             if (snapcheckBox.Checked)
             {
-                DoStuff(true);
+                SaveScreenSnap(true);
             }
             
             IRClose();

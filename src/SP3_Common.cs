@@ -220,8 +220,7 @@ namespace SPdriver
             // primary screen corner to corner.
             Graphics graphics = MaskCalibrationForm.CreateGraphics();
             int width, height;
-            Rectangle bounds = Screen.PrimaryScreen.Bounds;
-            width = bounds.Width;
+            width = Screen.PrimaryScreen.Bounds.Width;
             height = Screen.PrimaryScreen.Bounds.Height;
             graphics.DrawLine(Pens.Black, new Point(0, 0), new Point(width, height));
             graphics.DrawLine(Pens.Black, new Point(width, 0), new Point(0, height));
@@ -677,7 +676,7 @@ namespace SPdriver
             calibrationState = 1;
             if (snapcheckBox.Checked)
             {
-                DoStuff(true);
+                SaveScreenSnap(true);
             }
             doCalibration();
         }
