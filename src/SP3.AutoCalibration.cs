@@ -32,7 +32,7 @@ namespace SPdriver
             // The top-left corner is pushed 133 left and 60 up, then clamped so it is not below
             // zero.
             int x1 = (int)AutoX - 133;
-            int y1 = (int)AutoY - 60; ;
+            int y1 = (int)AutoY - 60;
             if (x1 <= 0)
                 x1 = 0;
             if (y1 <= 0)

@@ -628,7 +628,7 @@ namespace SPdriver
 
                 if (n == "LightboxEducation.Easiteach.Shell.exe")
                 {
-                    RegistryKey key3=key2.OpenSubKey("LightboxEducation.Easiteach.Shell.exe"); ;
+                    RegistryKey key3=key2.OpenSubKey("LightboxEducation.Easiteach.Shell.exe");
                     string valueName = key3.GetValue(name, "Null").ToString();
                     local.Close();
                     return valueName;

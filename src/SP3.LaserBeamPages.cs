@@ -366,7 +366,7 @@ namespace SPdriver
         {
             Pen t_Pen1 = new Pen(Brushes.Green, 1f);
             Pen t_Pen2 = new Pen(Brushes.Red, 5f);
-            Font t_font = new Font("Arial", 10); ;
+            Font t_font = new Font("Arial", 10);
             SolidBrush redBrush = new SolidBrush(Color.Red);
             // Mask corners are divided by 4 to match the preview scale used for the tile offsets.
             // The outline joins P1→P2→P3→P4 and back to P1.
