@@ -218,7 +218,7 @@ namespace SPdriver
             if (snapcheckBox.Checked)
                 SaveScreenSnap(true);
             // The HID handle is reopened before each capture.
-            ListForHidDevice(CompareDevice, DeviceType_List.Text, 0xC0000000, 3, false, false, 1);
+            ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
             LoadFullShrunkImageON();
             #region Remove Point
             ImageCalibrationForm.Controls.Remove(target);
@@ -234,7 +234,7 @@ namespace SPdriver
 
             if (snapcheckBox.Checked)
                 SaveScreenSnap(false);
-            ListForHidDevice(CompareDevice, DeviceType_List.Text, 0xC0000000, 3, false, false, 1);
+            ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
             LoadFullShrunkImageOFF();
             IRClose();
             checkBox3.Checked = false;
@@ -319,7 +319,7 @@ namespace SPdriver
         {
             if (VID_List.Items.Count > 0)
             {
-                ListForHidDevice(CompareDevice, DeviceType_List.Text, 0xC0000000, 3, false, false, 1);
+                ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
                 UInt32 BytesWritten = 0;
                 // HID reports here are 65 bytes, with byte 0 as report ID 0.
                 byte[] cmd_data = new byte[65];
@@ -344,7 +344,7 @@ namespace SPdriver
             int returnValue = 0xff;
             if (VID_List.Items.Count > 0)
             {
-                ListForHidDevice(CompareDevice, DeviceType_List.Text, 0xC0000000, 3, false, false, 1);
+                ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
                 UInt32 BytesWritten = 0;
                 byte[] cmd_data = new byte[65];
                 byte[] read_data = new byte[65];
@@ -397,7 +397,7 @@ namespace SPdriver
                 // commands.
                 FlashErase(15);
                 Thread.Sleep(100);
-                ListForHidDevice(CompareDevice, DeviceType_List.Text, 0xC0000000, 3, false, false, 1);
+                ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
                 cmd_data[0] = 0;
                 cmd_data[1] = 0x2;
                 cmd_data[2] = 0x1;
@@ -417,7 +417,7 @@ namespace SPdriver
             {
                 // The first listed device is selected before the handle is opened.
                 VID_List.SelectedIndex = 0;
-                ListForHidDevice(CompareDevice, DeviceType_List.Text, 0xC0000000, 3, false, false, 1);
+                ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
                 UInt32 BytesWritten = 0;
                 byte[] cmd_data = new byte[65];
                 Win32Api.OVERLAPPED overlapped = new Win32Api.OVERLAPPED();
@@ -441,7 +441,7 @@ namespace SPdriver
             {
                 VID_List.SelectedIndex = 0;
 
-                ListForHidDevice(CompareDevice, DeviceType_List.Text, 0xC0000000, 3, false, false, 1);
+                ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
                 UInt32 BytesWritten = 0;
                 byte[] cmd_data = new byte[65];
                 Win32Api.OVERLAPPED overlapped = new Win32Api.OVERLAPPED();

@@ -257,7 +257,7 @@ namespace SPdriver
 					VID_List.Text = string.Empty;
 					Win32Api.HIDD_ATTRIBUTES compareDevice = default(Win32Api.HIDD_ATTRIBUTES);
 					compareDevice.VendorID = 0;
-					ListForHidDevice(compareDevice, string.Empty, 0u, 3u, false, false, 0);
+					ListForHidDevice(compareDevice, string.Empty, 0u, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 0);
 					if (VID_List.Items.Count > 0)
 					{
 						VID_List.SelectedIndex = 0;
@@ -286,8 +286,7 @@ namespace SPdriver
 			if (VID_List.Items.Count > 0)
 			{
 				VID_List.SelectedIndex = 0;
-				// 3221225472u is 0xC0000000, the same value UpdateDigitalGain passes in hex form.
-				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, false, false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 				uint NumBytesWritten = 0u;
 				// The report ID goes in byte 0, followed by 64 bytes of payload. The array starts
 				// zeroed, so any byte not set here goes out as 0.
@@ -362,7 +361,7 @@ namespace SPdriver
 			if (VID_List.Items.Count > 0)
 			{
 				VID_List.SelectedIndex = 0;
-				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, false, false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 				uint NumBytesWritten = 0u;
 				Byte[] Control_CMD = new Byte[65];
 				Win32Api.OVERLAPPED Overlapped = default(Win32Api.OVERLAPPED);
@@ -422,7 +421,7 @@ namespace SPdriver
 			if (VID_List.Items.Count > 0)
 			{
 				VID_List.SelectedIndex = 0;
-				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, false, false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 				uint NumBytesWritten = 0u;
 				Byte[] Control_CMD = new Byte[65];
 				Win32Api.OVERLAPPED Overlapped = default(Win32Api.OVERLAPPED);
@@ -449,7 +448,7 @@ namespace SPdriver
 			if (VID_List.Items.Count > 0)
 			{
 				VID_List.SelectedIndex = 0;
-				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, false, false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 				uint NumBytesWritten = 0u;
 				Byte[] Control_CMD = new Byte[65];
 				Win32Api.OVERLAPPED Overlapped = default(Win32Api.OVERLAPPED);
@@ -481,7 +480,7 @@ namespace SPdriver
 			if (VID_List.Items.Count > 0)
 			{
 				VID_List.SelectedIndex = 0;
-				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, false, false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 				uint NumBytesWritten = 0u;
 				Byte[] Control_CMD = new Byte[65];
 				Byte[] BufAck = new Byte[65];
@@ -521,7 +520,7 @@ namespace SPdriver
 			if (VID_List.Items.Count > 0)
 			{
 				VID_List.SelectedIndex = 0;
-				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, false, false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 				uint NumBytesWritten = 0u;
 				Byte[] Control_CMD = new Byte[65];
 				Win32Api.OVERLAPPED Overlapped = default(Win32Api.OVERLAPPED);
@@ -564,7 +563,7 @@ namespace SPdriver
 			if (VID_List.Items.Count > 0)
 			{
 				VID_List.SelectedIndex = 0;
-				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, false, false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 				uint NumBytesWritten = 0u;
 				Byte[] Control_CMD = new Byte[65];
 				Win32Api.OVERLAPPED Overlapped = default(Win32Api.OVERLAPPED);
@@ -612,7 +611,7 @@ namespace SPdriver
 			if (VID_List.Items.Count > 0)
 			{
 				VID_List.SelectedIndex = 0;
-				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, false, false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 				uint NumBytesWritten = 0u;
 				Byte[] Control_CMD = new Byte[65];
 				Win32Api.OVERLAPPED Overlapped = default(Win32Api.OVERLAPPED);
@@ -662,7 +661,7 @@ namespace SPdriver
 			if (VID_List.Items.Count > 0)
 			{
 				VID_List.SelectedIndex = 0;
-				ListForHidDevice(CompareDevice, DeviceType_List.Text, 0xC0000000, 3, false, false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 				uint NumBytesWritten = 0u;
 				Byte[] Control_CMD = new Byte[65];
 

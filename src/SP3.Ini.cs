@@ -504,7 +504,7 @@ namespace SPdriver
 		{
 			if (VID_List.Items.Count > 0)
 			{
-				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, false, false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 				LoadShrunkImage2();
 			}
 		}
@@ -513,7 +513,7 @@ namespace SPdriver
 		{
 			if (VID_List.Items.Count > 0)
 			{
-				ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472u, 3u, false, false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 				Application.DoEvents();
 				Thread.Sleep(1);
 				LaserBeamLoadShrunkImage();

@@ -21,7 +21,7 @@ namespace SPdriver
 			{
 				VID_List.SelectedIndex = 0;				
 
-				ListForHidDevice(CompareDevice, DeviceType_List.Text,  0xC0000000, 3, false, false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text,  MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 
 				uint outsize = 0;
 				// 65 bytes hold the report ID in byte 0 plus 64 bytes of report data, and every
@@ -51,7 +51,7 @@ namespace SPdriver
 			{
 				VID_List.SelectedIndex = 0;
 
-				ListForHidDevice(CompareDevice, DeviceType_List.Text,  0xC0000000, 3, false, false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text,  MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 
 				uint outsize = 0;
 				byte[] dataBuffer= new byte[65];
@@ -82,7 +82,7 @@ namespace SPdriver
 			{
 				VID_List.SelectedIndex = 0;
 
-				ListForHidDevice(CompareDevice, DeviceType_List.Text,  0xC0000000, 3, false, false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text,  MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 
 				uint outsize = 0;
 				byte[] dataBuffer= new byte[65];
@@ -122,7 +122,7 @@ namespace SPdriver
 
 				VID_List.SelectedIndex = 0;
 
-				ListForHidDevice(CompareDevice, DeviceType_List.Text,  0xC0000000, 3, false, false, 1);
+				ListForHidDevice(CompareDevice, DeviceType_List.Text,  MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 
 				uint outsize = 0;
 				byte[] dataBuffer= new byte[65];
@@ -224,7 +224,7 @@ namespace SPdriver
 
                 }
 
-                ListForHidDevice(CompareDevice, DeviceType_List.Text, 0xC0000000, 3, false, false, 1);
+                ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 
                 dataBuffer[0] = 0; //for HID in report ID
                 dataBuffer[1] = 2;
@@ -304,7 +304,7 @@ namespace SPdriver
                     Global.MaskP4.X = 521; Global.MaskP4.Y = 1528;
                 }
 
-                ListForHidDevice(CompareDevice, DeviceType_List.Text, 0xC0000000, 3, false, false, 1);
+                ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 
                 dataBuffer[0] = 0; //for HID in report ID
                 dataBuffer[1] = 0x02;
@@ -401,7 +401,7 @@ namespace SPdriver
                     Global.RegionGain[4, 4] = 8;
                 }
 
-                ListForHidDevice(CompareDevice, DeviceType_List.Text, 0xC0000000, 3, false, false, 1);
+                ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 
                 dataBuffer[0] = 0; //for HID in report ID
                 dataBuffer[1] = 0x02;
@@ -467,7 +467,7 @@ namespace SPdriver
                     Global.RegionGridY[5] = 480;
                 }
 
-                ListForHidDevice(CompareDevice, DeviceType_List.Text, 0xC0000000, 3, false, false, 1);
+                ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 
                 dataBuffer[0] = 0; //for HID in report ID
                 dataBuffer[1] = 0x02;
@@ -520,7 +520,7 @@ namespace SPdriver
                 {
                 }
 
-                ListForHidDevice(CompareDevice, DeviceType_List.Text, 0xC0000000, 3, false, false, 1);
+                ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 
                 dataBuffer[0] = 0; //for HID in report ID
                 dataBuffer[1] = 0x02;
@@ -570,7 +570,7 @@ namespace SPdriver
                 {
                 }
 
-                ListForHidDevice(CompareDevice, DeviceType_List.Text, 0xC0000000, 3, false, false, 1);
+                ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 
                 dataBuffer[0] = 0; //for HID in report ID
                 dataBuffer[1] = 0x02;
@@ -620,7 +620,7 @@ namespace SPdriver
                 {
                 }
 
-                ListForHidDevice(CompareDevice, DeviceType_List.Text, 0xC0000000, 3, false, false, 1);
+                ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 
                 dataBuffer[0] = 0; //for HID in report ID
                 dataBuffer[1] = 0x02;
@@ -670,7 +670,7 @@ namespace SPdriver
                 {
                 }
 
-                ListForHidDevice(CompareDevice, DeviceType_List.Text, 0xC0000000, 3, false, false, 1);
+                ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 
                 dataBuffer[0] = 0; //for HID in report ID
                 dataBuffer[1] = 0x02;

@@ -539,12 +539,12 @@ namespace SPdriver
         {
             if (!b_IsPreviewOn)
             {
-                ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472, 3, false, false, 2);
+                ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 2);
                 ModeSwitch(1);
             }
             else
             {
-                ListForHidDevice(CompareDevice, DeviceType_List.Text, 3221225472, 3, false, false, 2);
+                ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 2);
                 ModeSwitch(2);
             }
         }

@@ -200,7 +200,7 @@ namespace SPdriver
             // runs.
             if (fullpreviewDialog.radioButton3.Checked)
             {
-                ListForHidDevice(CompareDevice, DeviceType_List.Text,0XC0000000,3,false,false,1);
+                ListForHidDevice(CompareDevice, DeviceType_List.Text,MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
 
 
                 if (CheckMask == false)
@@ -224,7 +224,7 @@ namespace SPdriver
             }
             
             // Refreshes the HID device before each mask load.
-            ListForHidDevice(CompareDevice, DeviceType_List.Text, 0XC0000000, 3, false, false, 1);
+            ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
             
             // The ON mask and the optional snapshot must come before IRClose, while the sensor is
             // still open. The OFF mask is taken after it.
@@ -240,7 +240,7 @@ namespace SPdriver
             
             IRClose();
             
-            ListForHidDevice(CompareDevice, DeviceType_List.Text, 0XC0000000, 3, false, false, 1);
+            ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
             
             LoadMaskImageOFF();
             // The combined mask is built only after both the ON and OFF masks are loaded.

@@ -177,7 +177,7 @@ namespace SPdriver
             if (VID_List.Items.Count > 0)
             {
                 // The device handle is opened again before every write.
-                ListForHidDevice(CompareDevice, DeviceType_List.Text, 0xC0000000u, 3u, false, false, 1);
+                ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
                 uint NumberOfBytesWrite = 0;
                 // The report is 65 bytes: byte 0 for the report ID (0 here) and 64 data bytes.
                 byte[] bufferW = new byte[65];
@@ -295,7 +295,7 @@ namespace SPdriver
             {
                 // This always queries the first listed device and changes the visible selection.
                 VID_List.SelectedIndex = 0;
-                ListForHidDevice(CompareDevice, DeviceType_List.Text, 0xC0000000u, 3u, false, false, 1);
+                ListForHidDevice(CompareDevice, DeviceType_List.Text, MyWin32.GENERIC_WRITE | MyWin32.GENERIC_READ, MyWin32.FILE_SHARE_READ | MyWin32.FILE_SHARE_WRITE, false, false, 1);
                 uint NumberOfBytesWrite = 0;
                 byte[] bufferW = new byte[65];
                 byte[] bufferR = new byte[65];
